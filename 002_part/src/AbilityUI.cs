@@ -656,7 +656,7 @@ public class AbilityUI : MonoBehaviour {
         jsonParam["requestProtocol"] = "protocolDateCheck";
         jsonParam["userID"] = NetworkConstant.GetUserID();
 
-        WWW w = new WWW(NetworkConstant.DRARITRO_API_URL, Encoding.UTF8.GetBytes(jsonParam.ToString()));
+        WWW w = new WWW(NetworkConstant.TOUCHTOUCH_API_URL, Encoding.UTF8.GetBytes(jsonParam.ToString()));
         yield return w;
         DateTime ServerTime = DateTime.MaxValue;
         // Cleared before the response is examined, so any outcome allows a new request.

@@ -528,7 +528,7 @@ public class AchievementUI : MonoBehaviour
 					UI.SetJamUsePopup(delegate(){
 							
 						moneymanager.SubJam(priceAmount);
-						showing_ability.LoadData();
+						showing_ability.LoadData(100f);
 						SetAbilityAlarm(showing_ability);
 						closenode = true;
 
@@ -929,7 +929,7 @@ public class AchievementUI : MonoBehaviour
 			else
 			{
 				//not complate so is on  must on!.
-				aby.LoadData();
+				aby.LoadData(100f);
 				break;
 			}
 		}

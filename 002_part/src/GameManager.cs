@@ -107,7 +107,7 @@ public class GameManager : MonoBehaviour
 
         string param = NetworkConstant.Encrypt(jsonParam.ToString());
 
-        WWW w = new WWW(NetworkConstant.DRARITRO_API_AES_URL, System.Text.Encoding.UTF8.GetBytes(param));
+        WWW w = new WWW(NetworkConstant.TOUCHTOUCH_API_AES_URL, System.Text.Encoding.UTF8.GetBytes(param));
         yield return w;
         if (w.error == null)
         {

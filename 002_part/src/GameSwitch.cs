@@ -2,6 +2,9 @@ using System;
 using System.Collections;
 using UnityEngine;
 
+/// <summary>
+/// 游戏参数开关逻辑
+/// </summary>
 public partial class GameSwitch
 {
     private const string TAG = "GameSwitch";
@@ -195,5 +198,12 @@ public partial class GameSwitch
                 PlayerPrefs.SetString(moneymanager.GameIcon, UserIcon);
             }
         }
+    }
+
+    // Keeps the login name from the SDK and saves it, so NetworkConstant.GetUserName returns it.
+    public static void CheckName(string name)
+    {
+        UserName = name;
+        PlayerPrefs.SetString(moneymanager.GameUserName, name);
     }
 }

@@ -277,8 +277,8 @@ public class HitEggs : MonoBehaviour {
                 pnRwd.setMenu(true);
                 
             }else if (tmp.mItemId == 6) {
-                String tmp1 = (tmp.mCount * int.Parse(moneymanager.GetJam())).ToString() ;
-                moneymanager.AddJam(tmp1);
+                String tmpJam = (tmp.mCount * int.Parse(moneymanager.GetJam())).ToString() ;
+                moneymanager.AddJam(tmpJam);
             }else if (tmp.mItemId == 7) {
                 moneymanager.AddMoney(moneymanager.MulNumString(moneymanager.GetMoney(), tmp.mCount - 1));
             }

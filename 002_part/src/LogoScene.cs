@@ -92,7 +92,7 @@ public class LogoScene : MonoBehaviour
         jsonParam["version"] = version_code;
 
 
-        WWW w = new WWW(NetworkConstant.DRARITRO_API_URL, System.Text.Encoding.UTF8.GetBytes(jsonParam.ToString()));
+        WWW w = new WWW(NetworkConstant.TOUCHTOUCH_API_URL, System.Text.Encoding.UTF8.GetBytes(jsonParam.ToString()));
 
         while (!w.isDone && versioncheck_timeout < 15f)
         {

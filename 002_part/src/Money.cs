@@ -111,10 +111,7 @@ public class Money
 		string second_str = _money.number;
 		int calc_length = length;
 
-		if (first_str.Length == 20 && second_str.Length == 20)
-		{
-			second_str = second_str.Substring(0, second_str.Length - (length - _money.length));
-		}
+		second_str = second_str.Substring(0, first_str.Length - (length - _money.length));
 
 		string str = moneymanager.SubNumString (first_str, second_str);
 		
@@ -129,7 +126,7 @@ public class Money
 
 		if (str.Length < first_str.Length) b = calc_length - (first_str.Length - str.Length);
 
-		if(b >= 20 && str.Length < 20) for(; str.Length < 20; str += "0") ;
+		for(; str.Length < Mathf.Min(b, 20); str += "0") ;
 
         number = str; length = b;
     }
@@ -148,6 +145,7 @@ public class Money
 
         //산출
         str = str.Substring(0, Mathf.Clamp(str.Length, 0, 20));
+		if (str != "0") for(; str.Length < Mathf.Min(b, 20); str += "0") ;
 
 
         number = str; length = b;

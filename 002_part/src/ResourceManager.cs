@@ -562,6 +562,29 @@ public partial class ResourceManager : MonoBehaviour
         return resObj;
     }
 
+    /// <summary>
+    /// Finds the resource in the asset bundle that holds it, else in Resources; instantiate makes a copy (prefabs).
+    /// </summary>
+    public T CreateResource<T>(string resName, bool instantiate = false) where T : UnityEngine.Object
+    {
+        UnityEngine.Object res = null;
+        AssetbundleInfo abInfo = this.FindAssetBundleInfo(resName);
+        if (abInfo != null && abInfo.mAssetBundle != null)
+        {
+            res = abInfo.mAssetBundle.Load(resName, typeof(T));
+            if (res != null) abInfo.mRef++;
+        }
+        if (res == null)
+        {
+            res = Resources.Load(resName, typeof(T));
+        }
+        if (res != null && instantiate)
+        {
+            res = UnityEngine.Object.Instantiate(res);
+        }
+        return res as T;
+    }
+
     public GameObject CreateResource(string prefabName, Vector3 position, Quaternion rotation)
     {
         GameObject obj = this.CreateResource<GameObject>(prefabName, true);

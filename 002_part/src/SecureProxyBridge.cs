@@ -18,9 +18,9 @@ public class SecureProxyBridge
 
 		string path = Assembly.GetExecutingAssembly().Location;
 		Assembly assembly = Assembly.LoadFile(Path.GetDirectoryName(path) +  "/SecureProxy.dll");
-		assemblyClass = assembly.GetType("SecureProxyReflect");
+		assemblyClass = assembly.GetType("SecureScript");
 		
-		assemblyObject = assembly.CreateInstance("SecureProxyReflect");
+		assemblyObject = assembly.CreateInstance("SecureScript");
 
 	}
 	

@@ -187,8 +187,8 @@ public class SupportObjManager : MonoBehaviour
             saveData += supportobj.AliveTime.ToString("yyMMddHH") + "|";
         }
 
-        saveData += "," + TotalMoney_bySupport.Moneyform;
-        saveData += "," + TotalMoney_bySupport.KanDividideNumber.ToString();
+        saveData += "," + TotalMoney_bySupport.number;
+        saveData += "," + TotalMoney_bySupport.length.ToString();
 
 
         return saveData;

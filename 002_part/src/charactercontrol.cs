@@ -60,6 +60,8 @@ public class charactercontrol : MonoBehaviour
     private DateTime AutoGauge_Recover_Timer = DateTime.MaxValue;
 	private DateTime AutoGauge_Recover_MaxTime = DateTime.MaxValue;
 	public SubCharacter[] SubCharacters;
+	// Sub-character slots the menus single out; Yellow is the golden chicken.
+	public enum CharacterColor { Paper = 5, Yellow = 6, Pink = 7 }
 
 	private static int[] SubRodLevels; //Sub Characters Rod Level
 	private static int[] SubCharLevels; //Sub Characters Level
@@ -90,6 +92,32 @@ public class charactercontrol : MonoBehaviour
 		PlayerPrefs.DeleteKey(SkinRodKey);
 
 		Instance = this;
+		// The level arrays exist from Awake on, since other layers read them before Start.
+		if (SubRodLevels == null)
+		{
+			SubRodLevels = new int[GetMaxSubCharacter()];
+		}
+
+		if (SubCharLevels == null)
+		{
+			SubCharLevels = new int[GetMaxSubCharacter()];
+		}
+
+		if (SubCloneLevels == null)
+		{
+			SubCloneLevels = new int[GetMaxSubCharacter()];
+		}
+
+		if (SubRodLevelsWar == null)
+		{
+			SubRodLevelsWar = new int[GetMaxSubCharacter()];
+		}
+
+		if (SubCloneLevelsWar == null)
+		{
+			SubCloneLevelsWar = new int[GetMaxSubCharacter()];
+		}
+
 		string _selectSkin = PlayerPrefs.GetString(SkinSaveKey);
 		if(_selectSkin == string.Empty){
 			if(NetworkConstant.PLATFORM == NetworkConstant.PLATFORM_GOOGLE){
@@ -336,31 +364,6 @@ public class charactercontrol : MonoBehaviour
 
 	private void SubCharactersInit()
 	{
-		if (SubRodLevels == null)
-		{
-			SubRodLevels = new int[GetMaxSubCharacter()];
-		}
-
-		if (SubCharLevels == null)
-		{
-			SubCharLevels = new int[GetMaxSubCharacter()];
-		}
-
-		if (SubCloneLevels == null)
-		{
-			SubCloneLevels = new int[GetMaxSubCharacter()];
-		}
-
-		if (SubRodLevelsWar == null)
-		{
-			SubRodLevelsWar = new int[GetMaxSubCharacter()];
-		}
-
-		if (SubCloneLevelsWar == null)
-		{
-			SubCloneLevelsWar = new int[GetMaxSubCharacter()];
-		}
-
 		des = new DESCryptoServiceProvider();
 		des.Key = Encoding.ASCII.GetBytes("KEY00000");
 		des.IV = Encoding.ASCII.GetBytes("IV000000");

@@ -3,7 +3,6 @@ using System.Collections;
 using System;
 using SimpleJSON;
 public partial class ingameUI : MonoBehaviour {
-	public enum MenuState { None, Menu1, Menu2, Menu2_Sub, Menu3, GiftBox, OfferWall_Shock, Rullet, RulletToday, RulletPoint, RulletVIP, VIP, Skin, DailyMission };
 	void Update(){
 		// Swaps the background between the two sprites every 30 minutes. The parity of bg_Level
 		// selects the sprite, and the level then advances so the next swap picks the other one.

@@ -386,7 +386,7 @@ public partial class ingameUI : MonoBehaviour {
 		return OnUseJamCallback != null;
 	}
 
-	public void SetMessage(string _message, Texture _img, bool _isError, float _width = -1, float _height = -1) {
+	public void SetMessage(string _message, Texture _img = null, bool _isError = true, float _width = -1, float _height = -1) {
 		message.SetMessage(_message, _img, _isError, _width, _height);
 	}
 

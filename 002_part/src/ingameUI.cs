@@ -85,8 +85,7 @@ public partial class ingameUI : MonoBehaviour
     public LayerAward pnCahsRwd;
     public UIPay uipay;
     public Texture Image_Bg;
-    public enum MenuState { Direct, out_, In_, On, Out, Channel }
-    public MenuState mState = MenuState.Direct;
+    public MenuState mState = MenuState.None;
 
     public AudioSource ButtonSound;		//버튼음
     public AudioSource RulletStartSound;		//룰렛시작음
@@ -276,7 +275,6 @@ public partial class ingameUI : MonoBehaviour
     /// <summary>
     /// The callback receives an int, not a bool, to report whether the jewel purchase can go ahead.
     /// </summary>
-    public delegate void OnUseJamItemBuyDelegate(int enable);
     public OnUseJamItemBuyDelegate OnUseJamCallback;
     string Popup_Message = string.Empty;
     string SetNickname_Label = string.Empty;

@@ -410,7 +410,7 @@ public partial class moneymanager : MonoBehaviour {
 	  string s4 = "0";
 
 	  if (_mulval >= 100.0f){
-		  string s1 = _mulval.ToString("0");
+		  string s1 = (_mulval - _mulval % 1.0f).ToString("0");
 
 		  for (int i = 0; i < s1.Length; i++){
 			  if (s1[i] == '0'){
@@ -990,7 +990,7 @@ public partial class moneymanager : MonoBehaviour {
                     if (CompareStr(Jam, node.price.number))
                     {
                         SubJam(node.price.number);
-                        AddMoney(total_money);
+                        AddMoney(new Money(total_money));
 						ui.SetMessage("现有金额2倍！！", ui.GetMenu3Icon(9), false, -1, -1);
                     }
                     else

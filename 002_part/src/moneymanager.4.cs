@@ -811,7 +811,7 @@ public partial class moneymanager : MonoBehaviour {
 		
 		string param = NetworkConstant.Encrypt(jsonParam.ToString());
 		
-		WWW w = new WWW(NetworkConstant.DRARITRO_API_AES_URL, Encoding.UTF8.GetBytes(param));
+		WWW w = new WWW(NetworkConstant.TOUCHTOUCH_API_AES_URL, Encoding.UTF8.GetBytes(param));
 		yield return w;
 		if (w.error != null)
 		{
