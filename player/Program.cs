@@ -68,13 +68,15 @@ public static class Player
     {
         ["UIButton"] = new[] { "GUITexture" },
         ["ScreenRateUI"] = new[] { "GUITexture" },
+        ["TickerManager"] = new[] { "Animator" },
         ["moneyapear.money"] = new[] { "MoneyObject", "Rigidbody", "SpriteRenderer" },
+        ["AbilityUI.AbilityIcon"] = new[] { "UIButton", "ScreenRateUI" },
     };
     // Empty child points a script picks from by index (coin spawn points).
     static readonly Dictionary<string, int> Points = new Dictionary<string, int> { ["moneyapear"] = 11 };
 
     // Animation events: the clip of a state sends a message to the object's scripts.
-    // owner type -> (parameter, message, delay in game seconds)
+    // owner type -> (parameter, message, delay in game seconds; for the looping default state "", its period)
     static readonly (string owner, string param, string message, float delay)[] AnimEvents =
     {
         ("charactercontrol", "click", "HitCloud", 0.1f),
@@ -82,6 +84,7 @@ public static class Player
         ("SubCharacter", "click", "HitCloud", 0.1f),
         ("SubCharacter", "fever", "EndFever", 10f),
         ("Boss_test", "click", "HitCloud", 0.1f),
+        ("TickerManager", "", "GetPlayMsg", 10f), // the ticker's scrolling clip loops; "" = the default state
     };
 
     static readonly Assembly Game = typeof(moneymanager).Assembly;
@@ -142,9 +145,10 @@ public static class Player
         var c = go.GetComponent(type);
         if (c != null) return c;
         c = go.AddComponent(type);
-        if (c is Animator a)
+        var anim = go.GetComponent<Animator>();
+        if (anim != null)
             foreach (var e in AnimEvents)
-                if (go.GetComponent(TypeOf(e.owner)) != null) a.AddEvent(e.param, e.message, e.delay);
+                if (e.owner == type.Name || (c is Animator && go.GetComponent(TypeOf(e.owner)) != null)) anim.AddEvent(e.param, e.message, e.delay);
         if (type.Assembly == Game && !PerField.Contains(type.Name)) sceneInstances[type] = c;
         return c;
     }

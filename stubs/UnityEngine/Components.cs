@@ -19,10 +19,21 @@ namespace UnityEngine
         string state = "";
 
         /// <summary>Animation event: when trigger 'parameter' (or bool 'parameter' set true) fires, 'message' is sent
-        /// to this GameObject after 'delay' game seconds (on a later frame).</summary>
+        /// to this GameObject after 'delay' game seconds (on a later frame).
+        /// An empty parameter is the default state's looping clip: 'message' is sent every 'delay' seconds.</summary>
         public void AddEvent(string parameter, string message, float delay = 0f)
         {
+            if (parameter == "") { Loop(message, delay); return; }
             events.Add(new KeyValuePair<string, KeyValuePair<string, float>>(parameter, new KeyValuePair<string, float>(message, delay)));
+        }
+
+        void Loop(string message, float period)
+        {
+            Engine.AddTimer(this, period, () =>
+            {
+                if (enabled && !ReferenceEquals(gameObject, null) && gameObject.activeInHierarchy) gameObject.SendMessage(message);
+                Loop(message, period);
+            });
         }
 
         public void SetBool(string name, bool value) { bools[name] = value; if (value) Fire(name); }
