@@ -115,8 +115,11 @@ public class HttpDownloader : Downloader
 
         try
         {
-            ///添加http请求对象的Range头部
+            ///每个片段用新的http请求对象，添加Range头部，文件从from处写起
+            this.mRequest = WebRequest.Create(this.mURL) as HttpWebRequest;
+            this.mRequest.Timeout = this.mTimeout;
             this.mRequest.AddRange("bytes", (int)from, (int)to);
+            this.mFileStream.Seek(from, SeekOrigin.Begin);
 
             ///响应
             HttpWebResponse rsp = this.mRequest.GetResponse() as HttpWebResponse;
@@ -136,6 +139,7 @@ public class HttpDownloader : Downloader
                     }
                     this.mCurrentSize += packageLength;
                 }
+                rsp.Close();
             }
         }
         catch(System.Exception e)
@@ -157,8 +161,10 @@ public class HttpDownloader : Downloader
             try
             {
                 retryCount++;
-                System.Net.WebResponse rsp = this.mRequest.GetResponse();
-                return rsp.ContentLength;
+                using (System.Net.WebResponse rsp = this.mRequest.GetResponse())
+                {
+                    return rsp.ContentLength;
+                }
             }
             catch (System.Exception e)
             {

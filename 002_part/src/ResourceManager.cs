@@ -191,6 +191,10 @@ public partial class ResourceManager : MonoBehaviour
             case CheckResourceStateEnum.DownloadApkFile:
                 {
                     mCheckResourceState = CheckResourceStateEnum.UpdateFinished;
+                    if (ResourceUpdateFinished != null)
+                    {
+                        ResourceUpdateFinished();
+                    }
                 }
                 break;
             case CheckResourceStateEnum.WaitForDownloadApkFile:
@@ -217,6 +221,10 @@ public partial class ResourceManager : MonoBehaviour
                     {
                         Debug.LogWarning("Download fileId:" + mDownloadFileId + " error.");
                         mCheckResourceState = CheckResourceStateEnum.UpdateFinished;
+                        if (ResourceUpdateFinished != null)
+                        {
+                            ResourceUpdateFinished();
+                        }
                     }
                 }
                 break;

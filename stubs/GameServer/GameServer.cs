@@ -13,7 +13,7 @@ using System.Threading;
 public partial class GameServer
 {
     class Req { public string Method, Path, Query; public Dictionary<string, string> Headers = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase); public byte[] Body; }
-    class Resp { public int Code = 200; public string Type = "application/json; charset=utf-8"; public byte[] Body; public string Extra = ""; }
+    class Resp { public int Code = 200; public string Type = "application/json; charset=utf-8"; public byte[] Body; public string Extra = ""; public bool Cut; }
 
     TcpListener listener;
     public State State;
@@ -57,7 +57,7 @@ public partial class GameServer
                     "\r\n" + res.Extra + "Connection: close\r\n\r\n";
                 var hb = Encoding.ASCII.GetBytes(head);
                 net.Write(hb, 0, hb.Length);
-                if (r.Method != "HEAD") net.Write(res.Body, 0, res.Body.Length);
+                if (r.Method != "HEAD") net.Write(res.Body, 0, res.Cut ? res.Body.Length / 2 : res.Body.Length); // Cut: the connection drops mid-body
                 net.Flush();
                 c.Client.Shutdown(SocketShutdown.Send);
             }

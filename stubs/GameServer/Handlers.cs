@@ -145,14 +145,15 @@ public partial class GameServer
             ["upgradeType"] = State.UpgradeType, ["fileId"] = State.UpdateFileId });
     }
 
-    // The package bytes, whole or the "Range: bytes=a-b" part (also "a-" and "-n").
+    // The package bytes, whole or the "Range: bytes=a-b" part (also "a-" and "-n"); State.DownloadCuts drops replies halfway.
     Resp Download(Req r, Dictionary<string, string> f)
     {
         var data = State.UpdatePackage;
         if (data == null || Get(f, "attId") != State.UpdateFileId.ToString()) return Text(404, "no such file");
         string range;
+        bool cut = State.DownloadCuts > 0 && State.DownloadCuts-- > 0;
         if (!r.Headers.TryGetValue("Range", out range) || !range.StartsWith("bytes="))
-            return new Resp { Type = "application/octet-stream", Body = data, Extra = "Accept-Ranges: bytes\r\n" };
+            return new Resp { Type = "application/octet-stream", Body = data, Cut = cut, Extra = "Accept-Ranges: bytes\r\n" };
         var ab = range.Substring(6).Split(',')[0].Split('-');
         long len = data.Length, from, to;
         if (ab[0].Trim() == "") { from = Math.Max(0, len - long.Parse(ab[1])); to = len - 1; }
@@ -160,7 +161,7 @@ public partial class GameServer
         if (from >= len || from > to) return new Resp { Code = 416, Type = "text/plain", Body = new byte[0], Extra = "Content-Range: bytes */" + len + "\r\n" };
         var part = new byte[to - from + 1];
         Array.Copy(data, from, part, 0, part.Length);
-        return new Resp { Code = 206, Type = "application/octet-stream", Body = part, Extra = "Accept-Ranges: bytes\r\nContent-Range: bytes " + from + "-" + to + "/" + len + "\r\n" };
+        return new Resp { Code = 206, Type = "application/octet-stream", Body = part, Cut = cut, Extra = "Accept-Ranges: bytes\r\nContent-Range: bytes " + from + "-" + to + "/" + len + "\r\n" };
     }
 
     static string Get(Dictionary<string, string> f, string k) { string v; return f.TryGetValue(k, out v) ? v : ""; }

@@ -30,6 +30,7 @@ public class State
     public byte[] UpdatePackage;                                                      // null = no update
     public string UpdateVersion;
     public int UpdateFileId = 1, UpgradeType = 2;
+    public int DownloadCuts;                                                          // the next N download.do replies stop halfway
     public Dictionary<string, PayOrder> PayOrders = new Dictionary<string, PayOrder>(); // out_trade_no -> order
     public List<TopEntry> Tops = new List<TopEntry>();                                  // top/save.do, best per userId+vi
     public Dictionary<string, RankEntry> ScoreRanks = new Dictionary<string, RankEntry>();  // total (floor) rank
