@@ -39,7 +39,8 @@ public static class Player
         "AchievementItem", "AchievementCompleted", "MoneyObject", "explosion_effect", "boss_animation", "NumberUI",
         "ScreenRateText", "ScreenRateUI" };
     // Objects that start inactive: panels that start closed, sub characters not yet bought ("Type.field").
-    static readonly HashSet<string> Hidden = new HashSet<string> { "TipsShow", "charactercontrol.SubCharacters" };
+    static readonly HashSet<string> Hidden = new HashSet<string> { "TipsShow", "charactercontrol.SubCharacters",
+        "LogoScene.Data_Local_Label", "LogoScene.Data_Server_Label" };
     static readonly HashSet<string> NotInGameScene = new HashSet<string> { "FirstScene", "LoginScene", "LogoScene", "CheckScene",
         "RankWarInfoManager" };
 
@@ -68,6 +69,7 @@ public static class Player
     {
         ["UIButton"] = new[] { "GUITexture" },
         ["ScreenRateUI"] = new[] { "GUITexture" },
+        ["LogoScene"] = new[] { "GUITexture" }, // the local/server data boxes its labels sit on
         ["moneyapear.money"] = new[] { "MoneyObject", "Rigidbody", "SpriteRenderer" },
     };
     // Empty child points a script picks from by index (coin spawn points).
@@ -267,9 +269,9 @@ public static class Player
         foreach (var mb in go.GetComponentsInChildren<MonoBehaviour>(true).Where(x => x.gameObject == go))
         {
             var m = mb.GetType().GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)
-                .FirstOrDefault(x => x.Name == method && x.GetParameters().Length == (arg == null ? 0 : 1));
+                .FirstOrDefault(x => x.Name == method && (arg == null ? x.GetParameters().All(p => p.IsOptional) : x.GetParameters().Length == 1));
             if (m == null) continue;
-            var args = arg == null ? new object[0] : new[] { Convert.ChangeType(arg, m.GetParameters()[0].ParameterType, CultureInfo.InvariantCulture) };
+            var args = arg == null ? m.GetParameters().Select(p => p.DefaultValue).ToArray() : new[] { Convert.ChangeType(arg, m.GetParameters()[0].ParameterType, CultureInfo.InvariantCulture) };
             try { m.Invoke(mb, args); }
             catch (TargetInvocationException e) { Debug.LogException(e.InnerException); }
             return;

@@ -85,6 +85,8 @@ public partial class AbilityManager : MonoBehaviour
 
 	private void LoadDataFromServer()
 	{
+		SetZero();
+
 		SaveDataPath = Application.persistentDataPath + "/AbilityData" + NetworkConstant.GetUserID();
 
 		if( GameManager.ServerSaveData == string.Empty )

@@ -49,6 +49,8 @@ public class BuildLayer : MonoBehaviour {
 
 		if (LoginScene.DataLoadState == 0) {
 			LoadDataFromLocal ();
+		} else {
+			LoadDataFromServer ();
 		}
 	
 	}
@@ -264,6 +266,15 @@ public class BuildLayer : MonoBehaviour {
 			}
 		}	
 		SaveDataPath = Application.persistentDataPath + @"/" + "BuildData" + NetworkConstant.GetUserID();
+	}
+	//服务器数据加载
+	private void LoadDataFromServer()
+	{
+		SaveDataPath = Application.persistentDataPath + @"/" + "BuildData" + NetworkConstant.GetUserID();
+		if (GameManager.ServerSaveData == string.Empty)
+			return;
+
+		LoadData(GameManager.ServerSaveData.Split('#')[2]);
 	}
 	private void SetLevelPriceLabel(){ 
 		TextMesh text = Label_OutUI_Floor;

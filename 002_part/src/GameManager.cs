@@ -18,6 +18,11 @@ public class GameManager : MonoBehaviour
 
     public static string ServerSaveData = "";
 
+    void Awake()
+    {
+        RankWarInfoManager.Instance.LoadDataOnStart();
+    }
+
     void Update()
     {
         add_money_timer += Time.deltaTime;
@@ -94,6 +99,8 @@ public class GameManager : MonoBehaviour
         if (!save_process)
         {
             onSaveData = _onSaveData;
+            save_process = true;
+            StartCoroutine(ServerSaveProcess());
         }
     }
 

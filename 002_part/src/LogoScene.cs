@@ -7,7 +7,7 @@ public class LogoScene : MonoBehaviour
 {
     public const int LOADSTATE_LOCAL = 0;
     public const int LOADSTATE_SERVER = 1;
-    public static int DataLoadState = LOADSTATE_LOCAL;
+    public static int DataLoadState { get { return LoginScene.DataLoadState; } set { LoginScene.DataLoadState = value; } }
 
     public GameObject Title;//不动
     public GUIText WaitForLogin;
@@ -457,8 +457,8 @@ public class LogoScene : MonoBehaviour
         DataLoadState = -1;
 
         DESCryptoServiceProvider des = new DESCryptoServiceProvider();
-        des.Key = System.Text.Encoding.ASCII.GetBytes("KEY_HERE");
-        des.IV = System.Text.Encoding.ASCII.GetBytes("SUDNRICH");
+        des.Key = System.Text.Encoding.ASCII.GetBytes("DES_KEY_");
+        des.IV = System.Text.Encoding.ASCII.GetBytes("DES_IV__");
 
         // file is located localdata path.
         try
@@ -505,7 +505,19 @@ public class LogoScene : MonoBehaviour
 
         string param = NetworkConstant.Encrypt(jsonParam.ToString());
 
-        DataLoadState = LOADSTATE_LOCAL;
+        WWW w = new WWW(NetworkConstant.TOUCHTOUCH_API_AES_URL, System.Text.Encoding.UTF8.GetBytes(param));
+        yield return w;
+        SimpleJSON.JSONNode N = w.error == null ? SimpleJSON.JSONNode.Parse(NetworkConstant.Descrypt(w.text)) : null;
+        if (N != null && N[NetworkConstant.KEY_RESULT_CODE].AsInt == NetworkConstant.VALUE_RESULT_CODE_SUCCESS)
+        {
+            GameManager.ServerSaveData = N["userData"];
+            LoadData(GameManager.ServerSaveData, false);
+            LoadDataScene.SetActive(true);// 플레이어가 로컬/서버 데이터를 고를 때까지 대기.
+            while (LoadDataScene.activeSelf)
+                yield return null;
+        }
+        else
+            DataLoadState = LOADSTATE_LOCAL;
 
         Nowloading.GetComponent<GUIText>().color = Color.white;
         Nowloading.GetComponent<GUIText>().text = "Now Loading...";
@@ -699,7 +711,7 @@ public class LogoScene : MonoBehaviour
             // 数据加载后，在这里记录保存日期.
             DESCryptoServiceProvider loaddes = new DESCryptoServiceProvider();
             loaddes.Key = System.Text.Encoding.ASCII.GetBytes("KEY_HERE");
-            loaddes.IV = System.Text.Encoding.ASCII.GetBytes("SUDNRICH");
+            loaddes.IV = System.Text.Encoding.ASCII.GetBytes("IV__HERE");
             string loadpath = Application.persistentDataPath + "/PlayInfoData" + NetworkConstant.GetUserID();
             if (File.Exists(loadpath))
             {

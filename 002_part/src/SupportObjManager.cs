@@ -184,10 +184,10 @@ public class SupportObjManager : MonoBehaviour
 
         foreach (SupportObj supportobj in ObjList)
         {
-            saveData += supportobj.AliveTime.ToString("yyMMddHH") + "|";
+            saveData += supportobj.AliveTime.ToString("yyMMddHH") + ",|";
         }
 
-        saveData += "," + TotalMoney_bySupport.number;
+        saveData += "@" + TotalMoney_bySupport.number;
         saveData += "," + TotalMoney_bySupport.length.ToString();
 
 
