@@ -303,6 +303,12 @@ public class HuaweiBillingLogic : MonoBehaviour
                 GameSwitch.shareReward();
                 GameSwitch.ShareType = "";
             }
+            else if (GameSwitch.ShareType == "shareRank")
+            {
+
+                GameSwitch.shareRank();
+                GameSwitch.ShareType = "";
+            }
         }
         else
         {

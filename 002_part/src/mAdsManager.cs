@@ -65,6 +65,8 @@ public class mAdsManager : MonoBehaviour
 
     bool Show_UnityAD()
     {
+        // The ad service reports a watched ad with the GetReward message to this object.
+        new AndroidJavaClass("com.unity3d.ads.UnityAds").CallStatic("show", gameObject.name);
         return true;
     }
 
