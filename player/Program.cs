@@ -227,12 +227,13 @@ public static class Player
                 else Call(go, a[2], a.Length > 3 ? a[3] : null);
                 break;
             case "press": Press(a[1]); break;
+            case "type": Engine.KeyboardText = line.Trim().Substring(5); Engine.SetTextField(Engine.KeyboardText); break;
             case "key": Engine.PressKey((KeyCode)Enum.Parse(typeof(KeyCode), a[1])); Engine.Step(); break;
             case "load": Application.LoadLevel(a[1]); Engine.Step(); break;
             case "gui": foreach (var c in Engine.LastGuiControls) Console.WriteLine("  " + c); break;
             case "money": Console.WriteLine("player: money " + moneymanager.NumToMoneyWon(moneymanager.GetMoney()) + " MPS " + moneymanager.NumToMoneyWon(moneymanager.GetMPS())); break;
             case "quit": Engine.Quit(); return false;
-            default: Console.WriteLine("player: commands are run N | seconds S | click TEXT | clickat X Y | tap | press OBJECT[/FIELD] | call OBJECT METHOD [ARG] | key KEY | load SCENE | gui | money | quit"); break;
+            default: Console.WriteLine("player: commands are run N | seconds S | click TEXT | clickat X Y | tap | press OBJECT[/FIELD] | call OBJECT METHOD [ARG] | type TEXT | key KEY | load SCENE | gui | money | quit"); break;
         }
         return true;
     }

@@ -1427,7 +1427,7 @@ public class RankUI : MonoBehaviour {
 		if (timeToStart <= 0) timeToStart = 0;
 		if (GUI.Button(ScreenRateUI.mRect(510, 202, 100, 50), timeToStart == 0 ? "更新" : "距离更新：" + timeToStart.ToString("00")))
 		{
-			RequestWarRankGetScore();
+			RequestWarRankGetResult();
 		}
 
 		GUI.skin.label.fontSize = ScreenRateText.FontSize(20);
