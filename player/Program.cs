@@ -69,6 +69,7 @@ public static class Player
         ["UIButton"] = new[] { "GUITexture" },
         ["ScreenRateUI"] = new[] { "GUITexture" },
         ["moneyapear.money"] = new[] { "MoneyObject", "Rigidbody", "SpriteRenderer" },
+        ["BossLayer.Effect"] = new[] { "explosion_effect" },
     };
     // Empty child points a script picks from by index (coin spawn points).
     static readonly Dictionary<string, int> Points = new Dictionary<string, int> { ["moneyapear"] = 11 };
@@ -194,7 +195,7 @@ public static class Player
             child.transform.parent = owner.transform;
             foreach (var b in Blank) child.AddComponent(b);
             child.GetComponent<GUITexture>().texture = Resources.Load("placeholder/" + name, typeof(Texture2D)) as Texture2D;
-            child.GetComponent<SpriteRenderer>().sprite = Resources.Load("placeholder/" + name, typeof(Sprite)) as Sprite;
+            child.GetComponent<SpriteRenderer>().sprite = child.GetComponent<UnityEngine.UI.Image>().sprite = Resources.Load("placeholder/" + name, typeof(Sprite)) as Sprite;
             if (Carries.TryGetValue(owner.GetType().Name + "." + name, out var more))
                 foreach (var m in more) made.Add(Add(child, TypeOf(m)));
             if (type == typeof(GameObject) || Hidden.Contains(owner.GetType().Name + "." + field)) child.SetActive(false); // panels and effects start hidden

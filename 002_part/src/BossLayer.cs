@@ -305,7 +305,7 @@ public class BossLayer : MonoBehaviour
             touchCount = 1.0f;
 
 
-            bloodCount = AddMoney(moneymanager.GetNowMPS(), charactercontrol.Instance.GetTotalMPG().number);
+            bloodCount = AddMoney(moneymanager.GetNowMPS(), charactercontrol.Instance.GetTotalMPG());
 
             float proportion = Random.Range(mBoss.mMinMul, mBoss.mMaxMul);
 
@@ -315,7 +315,7 @@ public class BossLayer : MonoBehaviour
 
 
 
-            blood = AddMoney(moneymanager.GetNowMPS(), charactercontrol.Instance.GetTotalMPG().number);
+            blood = AddMoney(moneymanager.GetNowMPS(), charactercontrol.Instance.GetTotalMPG());
 
             bloodMax = new Money(bloodCount.number, bloodCount.length);
 
@@ -348,7 +348,7 @@ public class BossLayer : MonoBehaviour
         }
     }
 
-    public Money AddMoney(Money _money, string num)  //加上传金额     返回当前总秒赚金额
+    public Money AddMoney(Money _money, Money num)  //加上传金额     返回当前总秒赚金额
     {
         Money money2 = new Money(num);
 
@@ -549,7 +549,7 @@ public class BossLayer : MonoBehaviour
         PlusMoneyTxts[plusmoney_index].transform.position += Vector3.forward * 10;
         PlusMoneyTxts[plusmoney_index].GetComponent<Text>().color = Color.red;
         PlusMoneyTxts[plusmoney_index].GetComponent<Text>().fontSize = i;
-        fighting = AddMoney(moneymanager.GetNowMPS(), charactercontrol.Instance.GetTotalMPG().number).ToWon();
+        fighting = AddMoney(moneymanager.GetNowMPS(), charactercontrol.Instance.GetTotalMPG()).ToWon();
        
        fighting = fighting.Substring(0, fighting.Length - 1);
 

@@ -357,7 +357,7 @@ public class BuildLayer : MonoBehaviour {
             return;
         }
         build_price = new Money("100");
-        for (int i = 1; i < Floor; i++)
+        for (int i = 0; i < Floor; i++)
         {
             build_price = moneymanager.MulNumString(build_price, 1.1f);
         }

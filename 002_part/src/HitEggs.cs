@@ -277,7 +277,7 @@ public class HitEggs : MonoBehaviour {
                 pnRwd.setMenu(true);
                 
             }else if (tmp.mItemId == 6) {
-                String tmpJam = (tmp.mCount * int.Parse(moneymanager.GetJam())).ToString() ;
+                String tmpJam = ((tmp.mCount - 1) * int.Parse(moneymanager.GetJam())).ToString() ;
                 moneymanager.AddJam(tmpJam);
             }else if (tmp.mItemId == 7) {
                 moneymanager.AddMoney(moneymanager.MulNumString(moneymanager.GetMoney(), tmp.mCount - 1));

@@ -162,14 +162,11 @@ public class TestEggs : MonoBehaviour {
 		
 		if (state ==EggState.free)
 		{
+			HitEggsResult();
+			eggstate[currentIndex] = EggState.charge;
 			if (currentIndex==0)
 			{
 				saveEggBreakTime(mNowTime);
-			}
-			else
-			{
-				HitEggsResult();
-				eggstate[currentIndex] = EggState.charge;
 			}
 		}
 		else
@@ -257,9 +254,6 @@ public class TestEggs : MonoBehaviour {
 	{
 		onBtnCancelPress();
 		
-		
-		moneymanager.SubJam(coastJam.ToString());
-		
 		string title = string.Empty;
 		
 		DropsTemplate drop = GlobalObjects.GetSingle().GetDropRandomInWhichRange((uint)(currentIndex+2));
@@ -293,7 +287,7 @@ public class TestEggs : MonoBehaviour {
 			}
 			else if (drop.mItemId == 6)
 			{
-				string s = (drop.mCount * int.Parse(moneymanager.GetJam())).ToString();
+				string s = ((drop.mCount - 1) * int.Parse(moneymanager.GetJam())).ToString();
 				moneymanager.AddJam(s);
 			}
 			else if (drop.mItemId == 7)
@@ -328,6 +322,7 @@ public class TestEggs : MonoBehaviour {
 		if (int.Parse(moneymanager.GetJam())>coastJam)
 		{
 			HitEggsResult();
+			moneymanager.SubJam(coastJam.ToString());
 		}
 		else
 		{
@@ -391,6 +386,7 @@ public class TestEggs : MonoBehaviour {
                     if (isRefresh(saveTime, tmpl.mRefreshTime))
                     {
                         dic.Add(item, "normal");
+                        PlayerPrefs.SetString(prefixKey + "State", EggState.free.ToString());
                     }
                     else
                     {
