@@ -58,6 +58,7 @@ public class RewardTests
     public void J18_Build10ChargesRaisesThePriceAndPostsTheFloor()
     {
         string data = GameRun.ToGameScene();
+        lock (GameRun.Server.State) GameRun.Server.State.Tops.Clear(); // the server keeps each user's best floor
         Give("1000", "0");
         Player.Exec("press UI/btn_made");
         Assert.True(Scene<BuildLayer>().isOnUI());
