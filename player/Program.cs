@@ -25,7 +25,7 @@ public static class Player
         ["LogoScene"] = new Dictionary<string, string[]> { ["LogoScene"] = new[] { "LogoScene" } },
         ["GameScene"] = new Dictionary<string, string[]>
         {
-            ["UI"] = new[] { "ingameUI" },
+            ["UI"] = new[] { "ingameUI", "NoticeManager" }, // NoticeManager finds ingameUI on its root
             ["MoneyApearManager"] = new[] { "moneyapear" },
             ["Cloud"] = new[] { "Animator", "SpriteRenderer" },
             ["Character"] = new[] { "charactercontrol", "Animator" },
@@ -69,9 +69,19 @@ public static class Player
         ["UIButton"] = new[] { "GUITexture" },
         ["ScreenRateUI"] = new[] { "GUITexture" },
         ["moneyapear.money"] = new[] { "MoneyObject", "Rigidbody", "SpriteRenderer" },
+        ["ingameUI.Rullet_Spinner"] = new[] { "Animation" },
+        ["ingameUI.RulletRebirth_Spinner"] = new[] { "Animation" },
     };
     // Empty child points a script picks from by index (coin spawn points).
     static readonly Dictionary<string, int> Points = new Dictionary<string, int> { ["moneyapear"] = 11 };
+    // Placeholders that hold parts as children ("Type.field" -> count, what each part carries besides the
+    // blank parts): the bingo board's 25 number sprites; a bingo ball is caught on its first child.
+    static readonly Dictionary<string, (int n, string[] with)> Parts = new Dictionary<string, (int, string[])>
+    {
+        ["BingoManager.BoardImgRoot"] = (25, new[] { "Animator" }),
+        ["BingoManager.AppearObject"] = (1, new string[0]),
+        ["BingoManager.AppearObject2"] = (1, new string[0]),
+    };
 
     // Animation events: the clip of a state sends a message to the object's scripts.
     // owner type -> (parameter, message, delay in game seconds)
@@ -197,6 +207,17 @@ public static class Player
             child.GetComponent<SpriteRenderer>().sprite = Resources.Load("placeholder/" + name, typeof(Sprite)) as Sprite;
             if (Carries.TryGetValue(owner.GetType().Name + "." + name, out var more))
                 foreach (var m in more) made.Add(Add(child, TypeOf(m)));
+            if (Parts.TryGetValue(owner.GetType().Name + "." + name, out var parts))
+            {
+                for (int i = 0; i < parts.n; i++)
+                {
+                    var part = new GameObject(name + "_" + i);
+                    part.transform.parent = child.transform;
+                    foreach (var b in Blank.Concat(parts.with.Select(TypeOf))) part.AddComponent(b);
+                    part.GetComponent<SpriteRenderer>().sprite = child.GetComponent<SpriteRenderer>().sprite;
+                }
+                UnityEngine.Object.Destroy(child.GetComponent<SpriteRenderer>()); // the holder draws nothing itself
+            }
             if (type == typeof(GameObject) || Hidden.Contains(owner.GetType().Name + "." + field)) child.SetActive(false); // panels and effects start hidden
             if (type == typeof(GameObject)) return child;
             if (type == typeof(Transform)) return child.transform;

@@ -64,7 +64,12 @@ public class PlayInfoManager : MonoBehaviour
 		if(LoginScene.DataLoadState == 0)	LoadDataFromLocal();
 		else								LoadDataFromServer();											//데이터 로드!!!!!!!!
 	}
-	void Start()	{}
+	// The bingo board comes back from its save slot; a save without one starts a new board.
+	void Start()
+	{
+		if(BingoSaveData.Length >= BingoManager.MAX_Number)	BingoManager.Instance.LoadData(BingoSaveData);
+		else												BingoManager.Instance.Init();
+	}
 	
 	
 	float	input_timer;
@@ -250,7 +255,7 @@ public class PlayInfoManager : MonoBehaviour
 		_data					+= Minigame3_BestRewardCount.ToString() + "|";		//24
 		_data					+= Minigame4_BestRewardCount.ToString() + "|";		//25
 
-		_data 					+= " ";												//26
+		_data 					+= BingoManager.GetSaveData();						//26
 		_data					+= "|"; 
 
 		_data					+= Minigame6_TodayLeftCount.ToString() + "|";		//27

@@ -64,9 +64,14 @@ public class TutorialManager : MonoBehaviour {
 		passBank = moneymanager.PassTutorial_Bank;
 		passFever = moneymanager.PassTutorial_Fever;
 		
-		// Start never leaves Step.None, and nothing shown here sets Step.Click; the main tutorial
-		// begins only when some other caller writes nowStep.
+		// A player who has not passed the main tutorial starts it at Click, with the menus and the
+		// ability checks off until Build ends or the tutorial is skipped.
 		nowStep = Step.None;
+		if( moneymanager.PassTutorial == false ) {
+			nowStep = Step.Click;
+			MenuOnOff(false);
+			AbilityManager.Instance.enabled = false;
+		}
 	}
 
 	void Update () 

@@ -259,6 +259,7 @@ public class charactercontrol : MonoBehaviour
 		HitCloudSound.Play();
 
 		ChristmasManager.Instance.OnTouch();
+		UI.bingo.OnTouch();
     }
 
 	public void SetFever()

@@ -219,6 +219,7 @@ public partial class ingameUI : MonoBehaviour {
 						// when none remain is a new ad requested.
 						SetJamUsePopup (new OnUseJamItemBuyDelegate (() => {
 							moneymanager.RulletAdCount--;
+							isrullet_on = true;
 							StartCoroutine ("RulletResult");
 						}), string.Empty, string.Format ("是否要使用因观看广告获得的转转盘机会?\n还可以使用 {0}次.", moneymanager.RulletAdCount), true);
 					}else{
@@ -323,6 +324,7 @@ public partial class ingameUI : MonoBehaviour {
 						if (moneymanager.RulletVIPAdCount > 0) {
 							SetJamUsePopup (new OnUseJamItemBuyDelegate (() => {
 								moneymanager.RulletVIPAdCount--;
+								isrullet_on = true;
 								StartCoroutine ("RulletVIPResult");
 							}), string.Empty, string.Format ("是否要使用因观看广告获得的转转盘机会?\n还可以使用 {0}次.", moneymanager.RulletVIPAdCount), true);
 						} else {

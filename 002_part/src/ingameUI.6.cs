@@ -730,6 +730,7 @@ public partial class ingameUI : MonoBehaviour
                                         this.SetJamUsePopup(delegate
                                         {
                                             moneymanager.RulletVIPAdCount--;
+                                            isrullet_on = true;
                                             StartCoroutine("RulletVIPResult");
                                         }, string.Empty, string.Format("现在可以旋转 {0}次VIP转盘！\n现在要使用吗？", 3), true);
                                     };
@@ -744,6 +745,7 @@ public partial class ingameUI : MonoBehaviour
                                         this.SetJamUsePopup(delegate
                                         {
                                             moneymanager.RulletAdCount--;
+                                            isrullet_on = true;
                                             StartCoroutine("RulletResult");
                                         }, string.Empty, string.Format("现在可以旋转 {0}次转盘！\n现在要使用吗？", 3), true);
                                     };

@@ -60,7 +60,7 @@ public partial class ingameUI : MonoBehaviour {
 			PlayInfoManager.Minigame6_BestRewardCount = 5;
 			RankWarInfoManager.SetZeroSingle();
 			RankWarInfoManager.MoneyWarCount = _warcount;
-			RankWarInfoManager.isWarCountChanged = false;
+			RankWarInfoManager.isWarCountChanged = true;
 		}
 		if (RankWarInfoManager.isWarCountChanged) {
 			while (isOnMenu()) {
@@ -434,6 +434,8 @@ public partial class ingameUI : MonoBehaviour {
 			return true;
 		} else if(minigame.isOnUI()) {
 			return true;
+		} else if(bingo.isOnUI()) {
+			return true;
 		} else if(boss.isOnUI()) {
 			return true;
 		} else if(hitEgg.isOnUI()) {
@@ -497,6 +499,8 @@ public partial class ingameUI : MonoBehaviour {
 			return false;
 		} else if(minigame.isOnUI()) {
 			return false;
+		} else if(bingo.isOnUI()) {
+			return false;
 		} else if(moneymanager.isPurchasing()) {
 			return false;
 		} else if(Option_Restore_Message != string.Empty) {
@@ -508,7 +512,7 @@ public partial class ingameUI : MonoBehaviour {
 	}
 
 	public void OnBackPress() {
-		if (Notice.Option_Notice.activeSelf) {
+		if (Notice.NoticeView.activeSelf && Notice.Option_Notice.activeSelf) {
 			return;
 		}
 		
@@ -600,6 +604,9 @@ public partial class ingameUI : MonoBehaviour {
 	}
 	
 	public void OpenNotice () {
+		message.ClearUI ();
+		mState = MenuState.Notice;
+		Notice.OpenNotice ();
 	}
 	
 	public void OpenNoticeExit() {

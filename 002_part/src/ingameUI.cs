@@ -105,7 +105,7 @@ public partial class ingameUI : MonoBehaviour
    public const string Popup_str_RankWar = "!! 新一轮的金钱大战开始了!!\n游戏后在金钱大战中上传我的分数与对手进行比赛！\n仅仅参与就能得到免费宝石, 我队胜利可得到一大堆的奖励!!\n请立即参与!";
    public const string Popup_str_WrongData = "!! 您在使用其他用户存储的数据! 即将进行数据初始化并结束游戏! !!";
    public const string Popup_str_RankWarEnd = "本轮金钱大战结束了.\n稍后离家战场.";
-   public const string Popup_str_VIP_RulletWarning = "目前银行有存款n\n是否不取款转动转盘呢？";
+   public const string Popup_str_VIP_RulletWarning = "目前银行有存款\n是否不取款转动转盘呢？";
    public const string Popup_str_NotVIP = "目前道具(宝石) 购买价格为VIP标准,\n因为是林社长推荐的，并且为游戏宣传做出了重大贡献\n\n请确认首富聚会 VIP 相关公告.";
    public const string Popup_str_VIP_Check_Fail = "确认VIP 会员失败.\n可以通过画面左侧的VIP菜单重新进行确认。";
    public const string Popup_str_Item_Go = "金鸡大人一定帮你拿来有用的道具\n\n会花费些时间 要不要拜托一下呢?";

@@ -17,6 +17,9 @@ public partial class ingameUI : MonoBehaviour {
 		if (minigame.isOnUI()) {
 			minigame.DrawGUI ();
 		}
+		else if (bingo.isOnUI()) {
+			bingo.DrawGUI ();
+		}
 		else if (mState == MenuState.Menu1) {
 			GUI.DrawTexture(ScreenRateUI.mRect (0f, 143f, 640f, 871f),Menu_BG.texture,ScaleMode.StretchToFill);
 			GUI.BeginGroup (ScreenRateUI.mRect (0f,240f, 640f, 762f));
@@ -1925,7 +1928,7 @@ public partial class ingameUI : MonoBehaviour {
 			{
 				GUI.Label (ScreenRateUI.mRect (30f,730f,580f,300f), "只是轻按就能自动捅云彩的draritro\n无需费力捅云彩，轻按即可");
 				GUI.skin.label.fontSize = ScreenRateText.FontSize(30);
-				GUI.Label (ScreenRateUI.mRect (30f,850f,580f,300f), string.Format("购买条件：点击1万次以上n(目前 {0}次)",PlayInfoManager.ClickCount));
+				GUI.Label (ScreenRateUI.mRect (30f,850f,580f,300f), string.Format("购买条件：点击1万次以上\n(目前 {0}次)",PlayInfoManager.ClickCount));
 			}
 			
 		}

@@ -49,6 +49,8 @@ namespace UnityEngine
         public static bool QuitRequested;
         /// <summary>What Physics.Raycast hits (sprites and colliders are not simulated); null = nothing.</summary>
         public static Transform RaycastTarget;
+        /// <summary>Fingers held on the screen at once (multi-touch): where each is and what a ray from there hits.</summary>
+        public static readonly List<(Vector2 pos, Transform hit)> Fingers = new List<(Vector2, Transform)>();
         static string keyboardText;
         /// <summary>Text the next (and the open) TouchScreenKeyboard holds.</summary>
         public static string KeyboardText
@@ -157,7 +159,7 @@ namespace UnityEngine
             lock (Log) Log.Clear();
             OpenedUrls.Clear();
             time = realTime = 0; timeScale = 1f; frameCount = 0;
-            levelName = ""; QuitRequested = false; RaycastTarget = null;
+            levelName = ""; QuitRequested = false; RaycastTarget = null; Fingers.Clear();
             keyboardText = null; TouchScreenKeyboard.current = null;
             PlayerPrefs.Forget();
             GUI.BeginPass();

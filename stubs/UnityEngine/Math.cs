@@ -145,9 +145,16 @@ namespace UnityEngine
 
     public static class Physics
     {
-        /// <summary>No physics scene: a ray hits Engine.RaycastTarget (the object the player aims at), if any.</summary>
+        /// <summary>No physics scene: a ray from a finger of Engine.Fingers hits what that finger aims at, else
+        /// Engine.RaycastTarget (the object the player aims at), if any.</summary>
         public static bool Raycast(Ray ray, out RaycastHit hitInfo)
         {
+            foreach (var f in Engine.Fingers)
+                if (f.pos.x == ray.origin.x && f.pos.y == ray.origin.y)
+                {
+                    hitInfo = new RaycastHit { transform = f.hit };
+                    return !ReferenceEquals(f.hit, null);
+                }
             hitInfo = new RaycastHit { transform = Engine.RaycastTarget };
             return !ReferenceEquals(Engine.RaycastTarget, null);
         }

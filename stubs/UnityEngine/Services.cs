@@ -28,11 +28,11 @@ namespace UnityEngine
         public static bool GetMouseButtonDown(int button) { return button == 0 && Engine.down; }
         public static bool GetMouseButtonUp(int button) { return button == 0 && Engine.up; }
         public static bool GetKeyDown(KeyCode key) { return Engine.keysDown.Contains(key); }
-        public static int touchCount { get { return Engine.held ? 1 : 0; } }
+        public static int touchCount { get { return Engine.Fingers.Count > 0 ? Engine.Fingers.Count : Engine.held ? 1 : 0; } }
         public static Touch GetTouch(int index)
         {
             if (index < 0 || index >= touchCount) throw new ArgumentException("Index out of bounds.");
-            return new Touch { fingerId = 0, position = Engine.mouse };
+            return new Touch { fingerId = index, position = Engine.Fingers.Count > 0 ? Engine.Fingers[index].pos : (Vector2)Engine.mouse };
         }
     }
 

@@ -84,8 +84,9 @@ public static class GameRun
         Player.Boot();
     }
 
-    /// <summary>Boots, waits for the login scene's start button, presses start and closes the first-game guide.</summary>
-    public static string ToGameScene(string dataPath = null)
+    /// <summary>Boots, waits for the login scene's start button, presses start, closes the first-game guide,
+    /// skips the tutorial of a new game (unless asked to keep it) and closes the notice that opens after it, ticked as read.</summary>
+    public static string ToGameScene(string dataPath = null, bool keepTutorial = false)
     {
         dataPath = dataPath ?? NewDataPath();
         Boot(dataPath);
@@ -94,6 +95,13 @@ public static class GameRun
         Assert.True(Engine.RunUntil(() => Application.loadedLevelName == "GameScene", 20));
         Engine.Run(3);
         if (GameObject.Find("GuideManager").GetComponent<GuideManager>().isOnUI()) Player.Exec("call GuideManager SetStep 6");
+        if (keepTutorial) return dataPath;
+        if (Engine.ClickGui("退出教程")) Engine.Run(1);
+        if (Player.Find("UI/NoticeView").activeSelf)
+        {
+            if (PlayerPrefs.GetInt(NoticeManager.ViewNoticeKey) == 0) Player.Press("UI/Button_DonotShowToday");
+            Player.Press("UI/Button_CloseNotice");
+        }
         return dataPath;
     }
 }
