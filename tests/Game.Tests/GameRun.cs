@@ -98,7 +98,11 @@ public static class GameRun
         Engine.Run(3);
         if (GameObject.Find("GuideManager").GetComponent<GuideManager>().isOnUI()) Player.Exec("call GuideManager SetStep 6");
         if (keepTutorial) return dataPath;
-        if (Engine.ClickGui("退出教程")) Engine.Run(1);
+        if (Engine.ClickGui("退出教程"))
+        {
+            Engine.Run(1);
+            moneymanager.SubMoney(moneymanager.GetMoney()); // a new game: that click may also have been a tap on the character
+        }
         if (Player.Find("UI/NoticeView").activeSelf)
         {
             if (PlayerPrefs.GetInt(NoticeManager.ViewNoticeKey) == 0) Player.Press("UI/Button_DonotShowToday");
