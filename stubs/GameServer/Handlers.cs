@@ -112,7 +112,7 @@ public partial class GameServer
             case "/omspayinfoconfirm":
                 {
                     State.PayOrder o;
-                    bool ok = State.PayOrders.TryGetValue(Get(f, "out_trade_no"), out o) && !o.Confirmed;
+                    bool ok = State.PayOrders.TryGetValue(Get(f, "out_trade_no"), out o) && o.Paid && !o.Confirmed; // no payment is ever made here
                     if (ok) o.Confirmed = true;
                     return Json(new JsonObject { ["return_code"] = ok ? 1 : 0, ["out_trade_no"] = Get(f, "out_trade_no") });
                 }

@@ -10,7 +10,7 @@ public class State
     public class Goods { public string Code; public int Num; }
     public class Gift { public long Idx; public int Kind; public string Amount; public string Msg1; public string Msg2; public DateTime Until; }
     public class RedPacket { public string ItemId; public string Amount; public string MpState = "1"; public bool Claimed; }
-    public class PayOrder { public string OrderId, UserId, PayType, Describe, Amount; public bool Confirmed; }
+    public class PayOrder { public string OrderId, UserId, PayType, Describe, Amount; [System.Text.Json.Serialization.JsonIgnore] public bool Paid; public bool Confirmed; } // Paid: only a test's own call, never the data file
     public class TopEntry { public string UserId, Vi, Nickname, HeadImage; public long DataVal; }
     public class RankEntry { public string UserID, Nickname; public int Item1, Item2; public long Score, Count, UseGem, UseWingGem, UseMinigame; }
     public class TeamEntry { public string UserID, Nickname; public int Item1, Item2; public Dictionary<string, long> Values = new Dictionary<string, long>(); }
