@@ -30,6 +30,7 @@ public static class Player
             ["Cloud"] = new[] { "Animator", "SpriteRenderer" },
             ["Character"] = new[] { "charactercontrol", "Animator" },
             ["GameManager"] = new[] { "GameManager", "moneymanager" },
+            ["TickerManager"] = new[] { "TickerManager", "Animator" },
             ["*"] = null, // every other MonoBehaviour of the game, each on an object named after its type
         },
     };
@@ -63,18 +64,20 @@ public static class Player
     static readonly Type[] Blank = { typeof(GUITexture), typeof(GUIText), typeof(SpriteRenderer), typeof(TextMesh),
         typeof(Rigidbody), typeof(UnityEngine.UI.Image), typeof(UnityEngine.UI.Text) };
 
-    // What else an object carries, by script type or "Type.field" (a prefab the field names).
+    // What else an object carries, by script type or "Type.field" (a prefab the field names); "child/Type" is on a child.
     static readonly Dictionary<string, string[]> Carries = new Dictionary<string, string[]>
     {
         ["UIButton"] = new[] { "GUITexture" },
         ["ScreenRateUI"] = new[] { "GUITexture" },
         ["moneyapear.money"] = new[] { "MoneyObject", "Rigidbody", "SpriteRenderer" },
+        ["ScreenRateText"] = new[] { "GUIText" },
+        ["Bank.WidthdrawOKButton"] = new[] { "ScreenRateUI", "label/ScreenRateText" },
     };
     // Empty child points a script picks from by index (coin spawn points).
     static readonly Dictionary<string, int> Points = new Dictionary<string, int> { ["moneyapear"] = 11 };
 
     // Animation events: the clip of a state sends a message to the object's scripts.
-    // owner type -> (parameter, message, delay in game seconds)
+    // owner type -> (parameter, message, delay in game seconds); no parameter: a looping clip sends it every delay
     static readonly (string owner, string param, string message, float delay)[] AnimEvents =
     {
         ("charactercontrol", "click", "HitCloud", 0.1f),
@@ -82,6 +85,7 @@ public static class Player
         ("SubCharacter", "click", "HitCloud", 0.1f),
         ("SubCharacter", "fever", "EndFever", 10f),
         ("Boss_test", "click", "HitCloud", 0.1f),
+        ("TickerManager", null, "GetPlayMsg", 10f),
     };
 
     static readonly Assembly Game = typeof(moneymanager).Assembly;
@@ -121,6 +125,15 @@ public static class Player
         Debug.Log("player: scene " + scene + " built");
     }
 
+    static Component Carry(GameObject go, string spec)
+    {
+        var p = spec.Split('/');
+        if (p.Length == 1) return Add(go, TypeOf(spec));
+        var child = new GameObject(p[0]);
+        child.transform.parent = go.transform;
+        return Add(child, TypeOf(p[1]));
+    }
+
     static GameObject NewRoot(string name, List<GameObject> roots)
     {
         var go = new GameObject(name);
@@ -136,7 +149,7 @@ public static class Player
 
     static Component Add(GameObject go, Type type)
     {
-        if (Carries.TryGetValue(type.Name, out var more)) foreach (var m in more) Add(go, TypeOf(m));
+        if (Carries.TryGetValue(type.Name, out var more)) foreach (var m in more) Carry(go, m);
         if (Points.TryGetValue(type.Name, out var n) && go.transform.childCount == 0)
             for (int i = 0; i < n; i++) new GameObject("point" + i).transform.parent = go.transform;
         var c = go.GetComponent(type);
@@ -196,7 +209,7 @@ public static class Player
             child.GetComponent<GUITexture>().texture = Resources.Load("placeholder/" + name, typeof(Texture2D)) as Texture2D;
             child.GetComponent<SpriteRenderer>().sprite = Resources.Load("placeholder/" + name, typeof(Sprite)) as Sprite;
             if (Carries.TryGetValue(owner.GetType().Name + "." + name, out var more))
-                foreach (var m in more) made.Add(Add(child, TypeOf(m)));
+                foreach (var m in more) made.Add(Carry(child, m));
             if (type == typeof(GameObject) || Hidden.Contains(owner.GetType().Name + "." + field)) child.SetActive(false); // panels and effects start hidden
             if (type == typeof(GameObject)) return child;
             if (type == typeof(Transform)) return child.transform;
@@ -254,11 +267,12 @@ public static class Player
         if (go == null) { Console.WriteLine("player: no object " + path); return; }
         var gt = go.GetComponent<GUITexture>();
         var inset = gt != null ? gt.pixelInset : default(Rect);
+        bool placed = inset.width > 0 && inset.height > 0; // laid out (ScreenRateUI): aim at its middle
         if (go.GetComponent<UISpriteButton>() != null) Engine.RaycastTarget = go.transform;
-        else if (gt != null) gt.pixelInset = new Rect(0, 0, 8, 8);
-        Engine.ClickAt(4, 4);
+        else if (gt != null && !placed) gt.pixelInset = new Rect(0, 0, 8, 8);
+        if (placed) Engine.ClickAt(inset.center.x, inset.center.y); else Engine.ClickAt(4, 4);
         Engine.RaycastTarget = null;
-        if (gt != null) gt.pixelInset = inset;
+        if (gt != null && !placed) gt.pixelInset = inset;
     }
 
     // What a scene button's OnClick does: the named method of a script on the object, with its one argument.

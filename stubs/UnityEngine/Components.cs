@@ -19,10 +19,21 @@ namespace UnityEngine
         string state = "";
 
         /// <summary>Animation event: when trigger 'parameter' (or bool 'parameter' set true) fires, 'message' is sent
-        /// to this GameObject after 'delay' game seconds (on a later frame).</summary>
+        /// to this GameObject after 'delay' game seconds (on a later frame). A null parameter is a clip that loops on
+        /// its own: 'message' every 'delay' game seconds while the object is active.</summary>
         public void AddEvent(string parameter, string message, float delay = 0f)
         {
             events.Add(new KeyValuePair<string, KeyValuePair<string, float>>(parameter, new KeyValuePair<string, float>(message, delay)));
+            if (parameter == null) Loop(message, delay);
+        }
+
+        void Loop(string message, float delay)
+        {
+            Engine.AddTimer(this, delay, () =>
+            {
+                if (enabled && gameObject.activeInHierarchy) gameObject.SendMessage(message);
+                Loop(message, delay);
+            });
         }
 
         public void SetBool(string name, bool value) { bools[name] = value; if (value) Fire(name); }

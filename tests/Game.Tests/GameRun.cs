@@ -89,7 +89,9 @@ public static class GameRun
     {
         dataPath = dataPath ?? NewDataPath();
         Boot(dataPath);
-        Assert.True(Engine.RunUntil(() => LoginScene.GetSingle() != null && LoginScene.GetSingle().btn_start.gameObject.activeSelf, 200));
+        Assert.True(Engine.RunUntil(() => LoginScene.GetSingle() != null, 200));
+        Engine.Step(); // LoginScene.Start hides the start button until the switch answer (the notice comes with it)
+        Assert.True(Engine.RunUntil(() => LoginScene.GetSingle().btn_start.gameObject.activeSelf, 20));
         Player.Exec("call LoginScene onLoginClick startGame");
         Assert.True(Engine.RunUntil(() => Application.loadedLevelName == "GameScene", 20));
         Engine.Run(3);
