@@ -19,20 +19,20 @@ namespace UnityEngine
         string state = "";
 
         /// <summary>Animation event: when trigger 'parameter' (or bool 'parameter' set true) fires, 'message' is sent
-        /// to this GameObject after 'delay' game seconds (on a later frame).
-        /// An empty parameter is the default state's looping clip: 'message' is sent every 'delay' seconds.</summary>
+        /// to this GameObject after 'delay' game seconds (on a later frame). A null parameter is a clip that loops on
+        /// its own: 'message' every 'delay' game seconds while the object is active.</summary>
         public void AddEvent(string parameter, string message, float delay = 0f)
         {
-            if (parameter == "") { Loop(message, delay); return; }
+            if (parameter == null) { Loop(message, delay); return; }
             events.Add(new KeyValuePair<string, KeyValuePair<string, float>>(parameter, new KeyValuePair<string, float>(message, delay)));
         }
 
-        void Loop(string message, float period)
+        void Loop(string message, float delay)
         {
-            Engine.AddTimer(this, period, () =>
+            Engine.AddTimer(this, delay, () =>
             {
-                if (enabled && !ReferenceEquals(gameObject, null) && gameObject.activeInHierarchy) gameObject.SendMessage(message);
-                Loop(message, period);
+                if (enabled && gameObject.activeInHierarchy) gameObject.SendMessage(message);
+                Loop(message, delay);
             });
         }
 

@@ -12,11 +12,13 @@ public class JavaSideTests
         return now.number;
     }
 
-    static void BuyGemsWithWeChat()
+    static void BuyGemsWithWeChat(bool pay)
     {
+        JavaSide.Billing.PayNext = pay;
         Player.Press("UI/Button3");
         Assert.True(Engine.ClickGui("￥ 68"));
-        Player.Exec("call UIPay onPayClick 微信");
+        Player.Exec("call UIPay onPayClick 微信"); // opens the order on the pay server, then the SDK pays it
+        lock (GameRun.Server.State) foreach (var o in GameRun.Server.State.PayOrders.Values) o.Paid = pay;
         int answers = Engine.Log.Count(l => l.Contains("callBackAndroid_Tired"));
         Assert.True(Engine.RunUntil(() => Engine.Log.Count(l => l.Contains("callBackAndroid_Tired")) > answers, 50));
         Engine.Run(20);
@@ -27,11 +29,10 @@ public class JavaSideTests
     {
         GameRun.ToGameScene();
         Money before = new Money(moneymanager.GetJam());
-        BuyGemsWithWeChat();
+        BuyGemsWithWeChat(false);
         Assert.Equal("0", Gained(before));
 
-        JavaSide.Billing.PayNext = true;
-        BuyGemsWithWeChat();
+        BuyGemsWithWeChat(true);
         Assert.Equal("680", Gained(before));
     }
 
