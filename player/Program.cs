@@ -36,10 +36,10 @@ public static class Player
 
     // Types made anew for each field that holds one (buttons, items); the rest are one per scene.
     static readonly HashSet<string> PerField = new HashSet<string> { "UIButton", "UISpriteButton", "SubCharacter",
-        "AchievementItem", "AchievementCompleted", "MoneyObject", "explosion_effect", "boss_animation", "NumberUI",
+        "AchievementItem", "AchievementCompleted", "MoneyObject", "explosion_effect", "boss_animation",
         "ScreenRateText", "ScreenRateUI" };
     // Objects that start inactive: panels that start closed, sub characters not yet bought ("Type.field").
-    static readonly HashSet<string> Hidden = new HashSet<string> { "TipsShow", "charactercontrol.SubCharacters" };
+    static readonly HashSet<string> Hidden = new HashSet<string> { "TipsShow", "RwdTips", "charactercontrol.SubCharacters" };
     static readonly HashSet<string> NotInGameScene = new HashSet<string> { "FirstScene", "LoginScene", "LogoScene", "CheckScene",
         "RankWarInfoManager" };
 
@@ -69,7 +69,11 @@ public static class Player
         ["UIButton"] = new[] { "GUITexture" },
         ["ScreenRateUI"] = new[] { "GUITexture" },
         ["moneyapear.money"] = new[] { "MoneyObject", "Rigidbody", "SpriteRenderer" },
+        ["AbilityUI.AbilityIcon"] = new[] { "UIButton", "ScreenRateUI" },
+        ["Bank.WidthdrawOKButton"] = new[] { "ScreenRateUI", "/ScreenRateText" }, // "/X": a child label carrying X
     };
+    // Prefab fields whose copies start shown (other GameObject fields start hidden).
+    static readonly HashSet<string> Shown = new HashSet<string> { "AbilityUI.AbilityIcon" };
     // Empty child points a script picks from by index (coin spawn points).
     static readonly Dictionary<string, int> Points = new Dictionary<string, int> { ["moneyapear"] = 11 };
 
@@ -196,8 +200,14 @@ public static class Player
             child.GetComponent<GUITexture>().texture = Resources.Load("placeholder/" + name, typeof(Texture2D)) as Texture2D;
             child.GetComponent<SpriteRenderer>().sprite = Resources.Load("placeholder/" + name, typeof(Sprite)) as Sprite;
             if (Carries.TryGetValue(owner.GetType().Name + "." + name, out var more))
-                foreach (var m in more) made.Add(Add(child, TypeOf(m)));
-            if (type == typeof(GameObject) || Hidden.Contains(owner.GetType().Name + "." + field)) child.SetActive(false); // panels and effects start hidden
+                foreach (var m in more)
+                {
+                    var on = child;
+                    if (m[0] == '/') { on = new GameObject("label"); on.AddComponent<GUIText>(); on.transform.parent = child.transform; }
+                    made.Add(Add(on, TypeOf(m.TrimStart('/'))));
+                }
+            if ((type == typeof(GameObject) && !Shown.Contains(owner.GetType().Name + "." + field)) || Hidden.Contains(owner.GetType().Name + "." + field))
+                child.SetActive(false); // panels and effects start hidden
             if (type == typeof(GameObject)) return child;
             if (type == typeof(Transform)) return child.transform;
             var c = Add(child, type);
@@ -254,11 +264,14 @@ public static class Player
         if (go == null) { Console.WriteLine("player: no object " + path); return; }
         var gt = go.GetComponent<GUITexture>();
         var inset = gt != null ? gt.pixelInset : default(Rect);
+        var layout = go.GetComponent<ScreenRateUI>(); // would move the inset back each frame
+        if (layout != null) layout.enabled = false;
         if (go.GetComponent<UISpriteButton>() != null) Engine.RaycastTarget = go.transform;
         else if (gt != null) gt.pixelInset = new Rect(0, 0, 8, 8);
         Engine.ClickAt(4, 4);
         Engine.RaycastTarget = null;
         if (gt != null) gt.pixelInset = inset;
+        if (layout != null) layout.enabled = true;
     }
 
     // What a scene button's OnClick does: the named method of a script on the object, with its one argument.
