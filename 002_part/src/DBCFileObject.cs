@@ -66,12 +66,11 @@ public class DBCFileObject : ScriptableObject
             Columns[i] = val;
         }
 
-        rn = result.Tables[0].Rows.Count;
-        // Sized to the full row count, so the last two entries stay null after the header rows are
-        // skipped.
+        // rn counts the data rows only, the two header rows skipped.
+        rn = result.Tables[0].Rows.Count - 2;
         Rows = new string[rn];
 
-        for (int i = 2; i < rn; i++)
+        for (int i = 2; i < rn + 2; i++)
         {
             string result_row = string.Empty;
 

@@ -800,7 +800,7 @@ public class charactercontrol : MonoBehaviour
 
 	public float GetAutoGaugeRecoverTime()
 	{
-		return GetMaxAutoGauge() - GetMaxAutoGauge() * (90 * Mathf.Clamp(AutoRecoverLevel, 0, 110) / 100) / 100f;
+		return GetMaxAutoGauge() - GetMaxAutoGauge() * (90 * Mathf.Clamp(AutoRecoverLevel, 0, 110) / 100f) / 100f;
 	}
 
 	public void UpgradeMaxAutoGauge()

@@ -448,9 +448,9 @@ public class moneyapear : MonoBehaviour
             plusmoney_index = 0;
         }
 
-        AbilityManager.OnTouch();
-
         PlayInfoManager.ClickCount++;
+
+        AbilityManager.OnTouch();
         ChristmasManager.Instance.setTouchData();
     }
 
