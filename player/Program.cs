@@ -37,10 +37,10 @@ public static class Player
 
     // Types made anew for each field that holds one (buttons, items); the rest are one per scene.
     static readonly HashSet<string> PerField = new HashSet<string> { "UIButton", "UISpriteButton", "SubCharacter",
-        "AchievementItem", "AchievementCompleted", "MoneyObject", "explosion_effect", "boss_animation", "NumberUI",
+        "AchievementItem", "AchievementCompleted", "MoneyObject", "explosion_effect", "boss_animation",
         "ScreenRateText", "ScreenRateUI" };
     // Objects that start inactive: panels that start closed, sub characters not yet bought ("Type.field").
-    static readonly HashSet<string> Hidden = new HashSet<string> { "TipsShow", "charactercontrol.SubCharacters",
+    static readonly HashSet<string> Hidden = new HashSet<string> { "TipsShow", "RwdTips", "charactercontrol.SubCharacters",
         "LogoScene.Data_Local_Label", "LogoScene.Data_Server_Label" };
     static readonly HashSet<string> NotInGameScene = new HashSet<string> { "FirstScene", "LoginScene", "LogoScene", "CheckScene",
         "RankWarInfoManager" };
@@ -79,6 +79,8 @@ public static class Player
         ["ScreenRateText"] = new[] { "GUIText" },
         ["Bank.WidthdrawOKButton"] = new[] { "ScreenRateUI", "label/ScreenRateText" },
     };
+    // Prefab fields whose copies start shown (other GameObject fields start hidden).
+    static readonly HashSet<string> Shown = new HashSet<string> { "AbilityUI.AbilityIcon" };
     // Empty child points a script picks from by index (coin spawn points).
     static readonly Dictionary<string, int> Points = new Dictionary<string, int> { ["moneyapear"] = 11 };
     // Placeholders that hold parts as children ("Type.field" -> count, what each part carries besides the
@@ -236,7 +238,8 @@ public static class Player
                 }
                 UnityEngine.Object.Destroy(child.GetComponent<SpriteRenderer>()); // the holder draws nothing itself
             }
-            if (type == typeof(GameObject) || Hidden.Contains(owner.GetType().Name + "." + field)) child.SetActive(false); // panels and effects start hidden
+            if ((type == typeof(GameObject) && !Shown.Contains(owner.GetType().Name + "." + field)) || Hidden.Contains(owner.GetType().Name + "." + field))
+                child.SetActive(false); // panels and effects start hidden
             if (type == typeof(GameObject)) return child;
             if (type == typeof(Transform)) return child.transform;
             var c = Add(child, type);
@@ -294,12 +297,14 @@ public static class Player
         if (go == null) { Console.WriteLine("player: no object " + path); return; }
         var gt = go.GetComponent<GUITexture>();
         var inset = gt != null ? gt.pixelInset : default(Rect);
-        bool placed = inset.width > 0 && inset.height > 0; // laid out (ScreenRateUI): aim at its middle
+        var layout = go.GetComponent<ScreenRateUI>(); // would move the inset back each frame
+        if (layout != null) layout.enabled = false;
         if (go.GetComponent<UISpriteButton>() != null) Engine.RaycastTarget = go.transform;
-        else if (gt != null && !placed) gt.pixelInset = new Rect(0, 0, 8, 8);
-        if (placed) Engine.ClickAt(inset.center.x, inset.center.y); else Engine.ClickAt(4, 4);
+        else if (gt != null) gt.pixelInset = new Rect(0, 0, 8, 8);
+        Engine.ClickAt(4, 4); // a corner: not on the character, so the press is not also a tap
         Engine.RaycastTarget = null;
-        if (gt != null && !placed) gt.pixelInset = inset;
+        if (gt != null) gt.pixelInset = inset;
+        if (layout != null) layout.enabled = true;
     }
 
     // What a scene button's OnClick does: the named method of a script on the object, with its one argument.
