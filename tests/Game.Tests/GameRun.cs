@@ -110,4 +110,20 @@ public static class GameRun
         }
         return dataPath;
     }
+
+    /// <summary>Closes the "new treasure" cards that gains open, as a player would, so the menus open again.</summary>
+    public static void CloseNewTreasures()
+    {
+        Engine.Run(2);
+        for (int i = 0; i < 20 && GameObject.Find("AchievementUI").GetComponent<AchievementUI>().isnewAbility; i++)
+        {
+            Player.Exec("call AchievementUI OnAchievementCompletedCloseBtn");
+            Engine.Run(1);
+        }
+    }
+
+    /// <summary>Clicks the middle of a rect in GUI coordinates (origin top-left).</summary>
+    public static void Click(Rect r) { Engine.ClickAt(r.x + r.width / 2, Engine.ScreenHeight - (r.y + r.height / 2)); }
+
+    public static string Diff(Money big, Money small) { var m = new Money(big); m.SubMoney(small); return m.number; }
 }

@@ -12,21 +12,13 @@ public class InGameScreensTests
     // Clicks the first button drawn in the last GUI pass whose text starts with the given text.
     static void ClickFirst(string text)
     {
-        var c = Engine.LastGuiControls.First(x => x.Kind == "Button" && x.Text.StartsWith(text));
-        Engine.ClickAt(c.Rect.x + c.Rect.width / 2, Engine.ScreenHeight - (c.Rect.y + c.Rect.height / 2));
+        GameRun.Click(Engine.LastGuiControls.First(x => x.Kind == "Button" && x.Text.StartsWith(text)).Rect);
     }
 
     static void Click(string text)
     {
         Player.Exec("click " + text);
         Engine.Run(1);
-    }
-
-    // New gems or coins complete abilities: their cards are closed as a player would.
-    static void CloseAbilityCards()
-    {
-        Engine.Run(2);
-        for (int i = 0; i < 9 && UI.achievementUI.isOnUI(); i++) Player.Exec("call AchievementUI OnAchievementCompletedCloseBtn");
     }
 
     [Fact]
@@ -109,7 +101,7 @@ public class InGameScreensTests
 
         PlayInfoManager.GoldCount = 100;                   // the 5th sub opens after 100 gold coins, for 50 gems
         moneymanager.AddJam("50");
-        CloseAbilityCards();
+        GameRun.CloseNewTreasures();
         Player.Exec("press UI/CharacterCatButton");
         Player.Exec("click 是");                           // the golden chicken sets out for an item
         Engine.Run(1);
@@ -127,7 +119,7 @@ public class InGameScreensTests
         moneymanager.AddJam("10");
         moneymanager.AddMPS("100");
         moneymanager.AddMoney("1000000");
-        CloseAbilityCards();
+        GameRun.CloseNewTreasures();
         Player.Exec("press UI/Rullet_Button");
         Player.Exec("press UI/Rullet_Start_Button");
         Assert.Equal("0", moneymanager.GetJam());
@@ -201,7 +193,7 @@ public class InGameScreensTests
     {
         for (int i = 0; i < taps && !done(); i++)
         {
-            if (UI.achievementUI.isOnUI()) CloseAbilityCards();
+            if (UI.achievementUI.isOnUI()) GameRun.CloseNewTreasures();
             Player.Exec("tap");
             Engine.Run(1);
         }
@@ -291,7 +283,7 @@ public class InGameScreensTests
         UI.SetVip(1);
         if (!watchAdNow) moneymanager.RulletAdCount = moneymanager.RulletVIPAdCount = 1;   // a spin earned by an earlier ad
         moneymanager.AddJam("40");
-        CloseAbilityCards();
+        GameRun.CloseNewTreasures();
         Player.Exec("press UI/Rullet_Button");
         Player.Exec("press UI/" + tab);
         Player.Exec("press UI/" + adSpin);

@@ -5,12 +5,7 @@ using Xunit;
 /// <summary>J29 payments, J30 ads, J24 share: the game's Java side answered by the stand-ins in stubs/Android.</summary>
 public class JavaSideTests
 {
-    static string Gained(Money before)
-    {
-        Money now = new Money(moneymanager.GetJam());
-        now.SubMoney(before);
-        return now.number;
-    }
+    static string Gained(Money before) { return GameRun.Diff(new Money(moneymanager.GetJam()), before); }
 
     static void BuyGemsWithWeChat(bool pay)
     {

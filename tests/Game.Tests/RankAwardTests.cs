@@ -7,18 +7,11 @@ public class RankAwardTests
 {
     static T Get<T>(string name) where T : Component { return GameObject.Find(name).GetComponent<T>(); }
 
-    // Closes the "new treasure" popups the way a player does, so the menus can open.
-    static void CloseNewTreasures()
-    {
-        Engine.Run(2);
-        while (Get<AchievementUI>("AchievementUI").isnewAbility) Player.Exec("call AchievementUI OnAchievementCompletedCloseBtn");
-    }
-
     static void ClickTab(float x) { var r = ScreenRateUI.mRect(x, 140, 1, 1); Engine.ClickAt(r.x, Engine.ScreenHeight - r.y); }
 
     static void OpenRankUI()
     {
-        CloseNewTreasures();
+        GameRun.CloseNewTreasures();
         Player.Exec("press RankUI/RankTotalButton");
         Engine.Run(3);
     }
@@ -32,7 +25,7 @@ public class RankAwardTests
         Player.Exec("press UI/btn_made");
         Player.Exec("call BuildLayer touch_build10");   // posts the floor with top/save.do
         Player.Exec("call BuildLayer touch_close");
-        CloseNewTreasures();
+        GameRun.CloseNewTreasures();
         Player.Exec("press UI/ButtonRank");              // top/query.do
         Engine.Run(3);
         var rank = Get<RankLayer>("RankLayer");
@@ -97,7 +90,7 @@ public class RankAwardTests
         GameRun.ToGameScene();
         lock (GameRun.Server.State) GameRun.Server.State.RedPackets.Insert(0, new State.RedPacket { ItemId = "6", Amount = "20" });
         for (uint id = 1; id <= 4; id++) ChristmasManager.Instance.AddChristmasFromSever((int)id, 1);
-        CloseNewTreasures();
+        GameRun.CloseNewTreasures();
         Player.Exec("press UI/btn_touch");
         Assert.True(Get<Blessing>("Blessing").btn_award.gameObject.activeSelf);  // the holiday set is complete
         Player.Exec("call Blessing Award_touch");
@@ -119,7 +112,7 @@ public class RankAwardTests
     {
         string data = GameRun.ToGameScene();
         lock (GameRun.Server.State) GameRun.Server.State.RedeemCodes["T11GEMS"] = new System.Collections.Generic.List<State.Goods> { new State.Goods { Code = "item001", Num = 30 } };
-        CloseNewTreasures();
+        GameRun.CloseNewTreasures();
         Player.Exec("press UI/Button4");
         Assert.True(Get<LayerSet>("LayerSet").isOnUI());
         string gems = moneymanager.GetJam();

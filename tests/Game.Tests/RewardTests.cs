@@ -21,11 +21,8 @@ public class RewardTests
     {
         moneymanager.AddMoney(money);
         moneymanager.AddJam(gems);
-        Engine.Run(1);
-        while (Scene<AchievementUI>().isnewAbility) Player.Exec("call AchievementUI OnAchievementCompletedCloseBtn");
+        GameRun.CloseNewTreasures();
     }
-
-    static void ClickRect(Rect r) { Engine.ClickAt(r.x + r.width / 2, Engine.ScreenHeight - (r.y + r.height / 2)); }
 
     // Opens a minigame from btn_game and starts it on the 20-gem stake.
     static void StartMinigame(string touch)
@@ -34,7 +31,7 @@ public class RewardTests
         Player.Exec("press UI/btn_game");
         Player.Exec("call miniGame " + touch);
         Engine.Run(1);
-        ClickRect(Engine.LastGuiControls.Where(c => c.Kind == "Button" && c.Text == "").ElementAt(1).Rect);
+        GameRun.Click(Engine.LastGuiControls.Where(c => c.Kind == "Button" && c.Text == "").ElementAt(1).Rect);
         Assert.True(Engine.ClickGui("挑战"));
         Assert.True(Engine.ClickGui("是"));
         Engine.Run(1);

@@ -12,19 +12,10 @@ public class ShopBankTreasureTests
     static ingameUI UI { get { return GameObject.Find("UI").GetComponent<ingameUI>(); } }
     static string Toast { get { return GameObject.Find("IngameMessageUI").GetComponent<IngameMessageUI>().MessageText; } }
 
-    // Gains complete treasures; their popups are closed as a player would.
-    static void ClosePopups()
-    {
-        Engine.Run(1);
-        while (UI.achievementUI.isnewAbility) { Player.Exec("call AchievementUI OnAchievementCompletedCloseBtn"); Engine.Run(1); }
-    }
-
-    static void Click(GuiControl c) { Engine.ClickAt(c.Rect.x + c.Rect.width / 2, Engine.ScreenHeight - (c.Rect.y + c.Rect.height / 2)); }
-    static void Click(string text, int nth = 0) { Click(Engine.LastGuiControls.Where(x => x.Kind == "Button" && x.Text == text).ElementAt(nth)); }
-    static void Yes() { Engine.Run(1); Click("是"); ClosePopups(); } // the popup is drawn from the next frame
+    static void Click(string text, int nth = 0) { GameRun.Click(Engine.LastGuiControls.Where(x => x.Kind == "Button" && x.Text == text).ElementAt(nth).Rect); }
+    static void Yes() { Engine.Run(1); Click("是"); GameRun.CloseNewTreasures(); } // the popup is drawn from the next frame
     static void Tap(float x, float y) { Engine.ClickAt(x, Engine.ScreenHeight - y); } // GUI coordinates
     static void Drag(float x, float y0, float y1) { Engine.MouseDown(x, y0); Engine.Step(); Engine.MouseMove(x, y1); Engine.Step(); Engine.MouseUp(x, y1); Engine.Run(5); }
-    static string Diff(Money big, Money small) { var m = new Money(big); m.SubMoney(small); return m.number; }
 
     // A workbook of one sheet, cells as inline strings.
     static string Xlsx(params string[][] rows)
@@ -84,7 +75,7 @@ public class ShopBankTreasureTests
         Assert.Equal("金额不足", Toast);
         Assert.Equal(0, juice.level);
         moneymanager.AddMoney("100000");
-        ClosePopups();
+        GameRun.CloseNewTreasures();
         Time.timeScale = 0f; // no idle income between the checks
         Click("+1 : 47元");
         Assert.Equal("99953", moneymanager.GetMoney().number);
@@ -92,11 +83,11 @@ public class ShopBankTreasureTests
         Engine.Run(1);
         string ten = moneymanager.MulNumString(juice.price_10, 0.95f).number;
         var before = new Money(moneymanager.GetMoney());
-        Click(Engine.LastGuiControls.First(c => c.Kind == "Button" && c.Text.StartsWith("+10 : ")));
-        Assert.Equal(ten, Diff(before, moneymanager.GetMoney()));
+        GameRun.Click(Engine.LastGuiControls.First(c => c.Kind == "Button" && c.Text.StartsWith("+10 : ")).Rect);
+        Assert.Equal(ten, GameRun.Diff(before, moneymanager.GetMoney()));
         Assert.Equal((11, "11"), (juice.level, moneymanager.GetRootMPS().number));
         moneymanager.AddMoney("1" + new string('0', 30));
-        ClosePopups();
+        GameRun.CloseNewTreasures();
         Click("+MAX : 无穷多的钱");
         var at70 = new moneymanager.Price_Node("", "50", "1", 70);
         at70.SetPriceByLevel(true);
@@ -109,7 +100,7 @@ public class ShopBankTreasureTests
         GameRun.ToGameScene();
         moneymanager.AddJam("1000");
         moneymanager.AddMoney("5000");
-        ClosePopups();
+        GameRun.CloseNewTreasures();
         Player.Exec("press UI/Button3");
         Drag(100, 150, 850); // down to the gem rows 10-13
         Time.timeScale = 0f; // no idle income in the x2 check
@@ -117,7 +108,7 @@ public class ShopBankTreasureTests
         Click("100宝石", 0); // type 3: money x2
         Yes();
         Assert.Equal(("10000", "900"), (moneymanager.GetMoney().number, moneymanager.GetJam()));
-        Assert.Equal("5000", Diff(RankWarInfoManager.Today_GetMoney, today)); // the gain counted once (issue 5)
+        Assert.Equal("5000", GameRun.Diff(RankWarInfoManager.Today_GetMoney, today)); // the gain counted once (issue 5)
         moneymanager.AddMPS("7");
         Click("100宝石", 1); // type 4: income x2
         Yes();
@@ -125,7 +116,7 @@ public class ShopBankTreasureTests
         var before = new Money(moneymanager.GetMoney());
         Click("50宝石"); // type 5: 10800 seconds of income (closed popups let a second of it run too)
         Yes();
-        Assert.InRange(long.Parse(Diff(moneymanager.GetMoney(), before)), 151200, 151200 + 14 * 3);
+        Assert.InRange(long.Parse(GameRun.Diff(moneymanager.GetMoney(), before)), 151200, 151200 + 14 * 3);
         Click("150宝石"); // type 6: all fingers
         Yes();
         Assert.Equal((SupportObjManager.maxcount, "600"), (SupportObjManager.ObjList.Count, moneymanager.GetJam()));
@@ -151,7 +142,7 @@ public class ShopBankTreasureTests
         Player.Exec("press Bank/" + kind);
         Player.Exec("press Bank/" + confirm);
         Assert.True(Engine.RunUntil(() => moneymanager.bank_money.number != "0", 50));
-        ClosePopups();
+        GameRun.CloseNewTreasures();
     }
 
     static void WithdrawAfter(TimeSpan wait)
@@ -160,7 +151,7 @@ public class ShopBankTreasureTests
         Player.Exec("press Bank/WidthdrawButton");
         Assert.True(Engine.RunUntil(() => UI.bank.WidthdrawMessageLabel.text.Contains("是否要取款"), 50));
         Player.Exec("press Bank/WidthdrawOKButton");
-        ClosePopups();
+        GameRun.CloseNewTreasures();
     }
 
     [Fact]
@@ -169,7 +160,7 @@ public class ShopBankTreasureTests
         GameRun.ToGameScene();
         moneymanager.AddJam("100");
         moneymanager.AddMoney("100000");
-        ClosePopups();
+        GameRun.CloseNewTreasures();
         Engine.ClickAt(30, 740); // the bank tab
         Engine.Run(60); // the first-time bank tip goes away
         try
@@ -211,7 +202,7 @@ public class ShopBankTreasureTests
         Assert.Equal(gauge + 0.02f, AbilityManager.AddFevergauge, 4);
         Assert.True(UI.achievementUI.isnewAbility);
         moneymanager.AddJam("200");
-        ClosePopups();
+        GameRun.CloseNewTreasures();
         Player.Exec("press UI/btn_achievement");
         Player.Exec("call AchievementUI OnAchievementSlotClick 3"); // Buymenu1_Bronze, 30 gems in its table row
         Player.Exec("call AchievementUI OnBuyAchievementBtnClick");
@@ -223,13 +214,13 @@ public class ShopBankTreasureTests
         Player.Exec("call AchievementUI OnDiamond10BtnClick");
         Yes();
         Engine.Run(60);
-        ClosePopups();
+        GameRun.CloseNewTreasures();
         Assert.Equal((tier + 1, "160"), (OwnedIn(18, 18), moneymanager.GetJam()));
         Player.Exec("call AchievementUI OnCloseBtnClick");
         Player.Exec("call AbilityUI SetMenu True");
         Player.Exec("press AbilityIcon(Clone)"); // the first icon, 第一个千元
         Engine.Run(1);
-        Click(Engine.LastGuiControls.First(c => c.Owner == "AbilityUI" && c.Kind == "Button" && c.Text == "")); // 10 gems on page 1
+        GameRun.Click(Engine.LastGuiControls.First(c => c.Owner == "AbilityUI" && c.Kind == "Button" && c.Text == "").Rect); // 10 gems on page 1
         Yes();
         Click("关闭");
         Assert.True(all[0].isComplete());
@@ -252,7 +243,7 @@ public class ShopBankTreasureTests
         var c = charactercontrol.Instance;
         PlayInfoManager.ClickCount = 10000; // auto-touch is sold after 10000 taps
         moneymanager.AddJam("300");
-        ClosePopups();
+        GameRun.CloseNewTreasures();
         Player.Exec("press UI/SkinButton");
         Engine.Run(1);
         Tap(247, 390); // the coupon skin
@@ -271,11 +262,11 @@ public class ShopBankTreasureTests
         Assert.Equal(15f * 0.991f, c.GetAutoGaugeRecoverTime(), 3); // 99.1% of the use time, as the menu says
         Tap(580, 250); // close
         Player.Exec("tap");
-        ClosePopups();
+        GameRun.CloseNewTreasures();
         Engine.MouseDown(320, 568); // hold: the auto-touch works the cloud
-        for (int i = 0; i < 200 && c.GetAutoGauge() >= 14f; i++) ClosePopups();
+        for (int i = 0; i < 200 && c.GetAutoGauge() >= 14f; i++) GameRun.CloseNewTreasures();
         Engine.MouseUp(320, 568);
-        ClosePopups();
+        GameRun.CloseNewTreasures();
         Assert.True(c.GetAutoGauge() < 14f);
         Player.Exec("press UI/SkinButton");
         Engine.Run(1);
@@ -295,7 +286,7 @@ public class ShopBankTreasureTests
     {
         GameRun.ToGameScene();
         moneymanager.AddMoney("100");
-        ClosePopups();
+        GameRun.CloseNewTreasures();
         Player.Exec("press UI/Button1");
         Engine.Run(1);
         Click("+1 : 50元");
@@ -304,7 +295,7 @@ public class ShopBankTreasureTests
         Assert.Null(Engine.FindGui("果蔬汁购买！")); // the toast rose away
         Assert.Equal("", Toast);
         moneymanager.AddMoney("123456789012345");
-        ClosePopups();
+        GameRun.CloseNewTreasures();
         Assert.Equal(("12,345,678,901万元", "1元 / 秒"), (NumberUI.Instance.TotalMoney.text, NumberUI.Instance.MoneyPerSec.text));
         Player.Exec("call UI SetMenuOff");
         Player.Exec("press UI/btn_achievement");
