@@ -78,6 +78,7 @@ public static class Player
         ["ingameUI.RulletRebirth_Spinner"] = new[] { "Animation" },
         ["ScreenRateText"] = new[] { "GUIText" },
         ["Bank.WidthdrawOKButton"] = new[] { "ScreenRateUI", "label/ScreenRateText" },
+        ["LogoScene.PopupBox_Text"] = new[] { "ScreenRateText" },
     };
     // Prefab fields whose copies start shown (other GameObject fields start hidden).
     static readonly HashSet<string> Shown = new HashSet<string> { "AbilityUI.AbilityIcon" };

@@ -71,7 +71,7 @@ public class LogoScene : MonoBehaviour
         for (int i = 0; i < Data_Check_Buttons.Length; i++)
             Data_Check_Buttons[i].transform.GetChild(0).GetComponent<GUITexture>().color = Check_Color_UnActive;
 
-        StartCoroutine(ChangeScene());
+        StartCoroutine(VersionCheck());
     }
 
     IEnumerator VersionCheck()

@@ -14,7 +14,14 @@ public class SaveLoadTests
         GameRun.Boot(dataPath);
         Assert.True(Engine.RunUntil(() => LoginScene.GetSingle() != null && LoginScene.GetSingle().btn_start.gameObject.activeSelf, 200));
         Player.Exec("load LogoScene");
-        return GameObject.Find("LogoScene").GetComponent<LogoScene>();
+        LogoScene logo = GameObject.Find("LogoScene").GetComponent<LogoScene>();
+        if (PlayerPrefs.GetInt("AgreementKey") == 0)
+        {
+            Engine.Run(12); // the version check, then a second before the agreement shows
+            GameRun.Click(ScreenRateUI.mRect(185, 827, 42, 42)); // tick "agree"
+            GameRun.Click(ScreenRateUI.mRect(213, 892, 214, 82)); // accept
+        }
+        return logo;
     }
 
     // In LogoScene's data screen: tick all checks, pick the server data, confirm, and wait for GameScene.
@@ -121,15 +128,20 @@ public class SaveLoadTests
     }
 
     [Fact]
-    public void J31_LogoSceneShowsTheLocalSaveAndGoesOn()
+    public void J31_LogoSceneKeepsTheAgreementShowsTheLocalSaveAndGoesOn()
     {
         string data = GameRun.ToGameScene();
+        lock (GameRun.Server.State) GameRun.Server.State.SaveBlobs.Remove(User); // no server save: nothing to choose
+        ToLogoScene(data); // the first visit asks for the agreement
+        Assert.Equal(1, PlayerPrefs.GetInt("AgreementKey"));
+        Assert.True(Engine.RunUntil(() => Application.loadedLevelName == "GameScene", 50));
         moneymanager.AddMoney("4321");
         Engine.Pause(true);
-        lock (GameRun.Server.State) GameRun.Server.State.SaveBlobs.Remove(User); // no server save: nothing to choose
         string money = moneymanager.GetMoney().number;
 
-        LogoScene logo = ToLogoScene(data);
+        LogoScene logo = ToLogoScene(data); // kept: no agreement this time
+        Engine.Run(1);
+        Assert.Null(Engine.LastGuiControls.Find(c => c.Kind == "LayoutLabel"));
         Assert.True(Engine.RunUntil(() => Application.loadedLevelName == "GameScene", 50));
         Assert.Equal("现有金额 ：" + moneymanager.NumToWon(money), logo.Data_Local_Label[0].text);
         Assert.StartsWith("存储时间：", logo.Data_Local_Label[5].text);
