@@ -113,7 +113,6 @@ public static class Player
     {
         Engine.Reset();
         Engine.SceneLoader = BuildScene;
-        Animator.OnCreated = null;
         Application.LoadLevel("FirstScene");
         Engine.Step();
     }

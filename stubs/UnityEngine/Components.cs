@@ -9,8 +9,6 @@ namespace UnityEngine
 {
     public class Animator : Behaviour
     {
-        /// <summary>Called when an Animator is added to a GameObject (the player attaches its event table here).</summary>
-        public static Action<Animator> OnCreated;
 
         Dictionary<string, bool> bools = new Dictionary<string, bool>();
         Dictionary<string, int> ints = new Dictionary<string, int>();

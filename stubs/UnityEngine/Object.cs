@@ -113,7 +113,6 @@ namespace UnityEngine
             var c = (Component)Activator.CreateInstance(componentType, true);
             c.go = this;
             components.Add(c);
-            if (c is Animator a && Animator.OnCreated != null) Animator.OnCreated(a);
             if (c is MonoBehaviour mb && inWorld)
             {
                 Engine.behaviours.Add(mb);
