@@ -3,7 +3,6 @@
 using System;
 using System.Collections;
 using System.Globalization;
-using System.Text;
 
 public class MiniJSON
 {
@@ -50,7 +49,7 @@ public class MiniJSON
             {
                 Ws(s, ref p);
                 if (p >= s.Length || s[p] != '"') throw new FormatException();
-                string key = Str(s, ref p);
+                string key = SimpleJSON.JSONNode.ParseString(s, ref p);
                 Expect(s, ref p, ':');
                 h[key] = Value(s, ref p);
             } while (Next(s, ref p, ','));
@@ -66,7 +65,7 @@ public class MiniJSON
             Expect(s, ref p, ']');
             return a;
         }
-        if (c == '"') return Str(s, ref p);
+        if (c == '"') return SimpleJSON.JSONNode.ParseString(s, ref p);
         int start = p;
         while (p < s.Length && (char.IsLetterOrDigit(s[p]) || s[p] == '-' || s[p] == '+' || s[p] == '.')) p++;
         string tok = s.Substring(start, p - start);
@@ -75,35 +74,6 @@ public class MiniJSON
         if (tok == "null") return null;
         double d;
         if (tok.Length > 0 && double.TryParse(tok, NumberStyles.Float, CultureInfo.InvariantCulture, out d)) return d;
-        throw new FormatException();
-    }
-
-    static string Str(string s, ref int p)
-    {
-        StringBuilder sb = new StringBuilder();
-        p++;
-        while (p < s.Length)
-        {
-            char c = s[p++];
-            if (c == '"') return sb.ToString();
-            if (c != '\\') { sb.Append(c); continue; }
-            if (p >= s.Length) break;
-            char e = s[p++];
-            if (e == 'n') sb.Append('\n');
-            else if (e == 'r') sb.Append('\r');
-            else if (e == 't') sb.Append('\t');
-            else if (e == 'b') sb.Append('\b');
-            else if (e == 'f') sb.Append('\f');
-            else if (e == 'u')
-            {
-                int code;
-                if (p + 4 > s.Length || !int.TryParse(s.Substring(p, 4), NumberStyles.HexNumber, CultureInfo.InvariantCulture, out code))
-                    throw new FormatException();
-                sb.Append((char)code);
-                p += 4;
-            }
-            else sb.Append(e);
-        }
         throw new FormatException();
     }
 }

@@ -150,7 +150,7 @@ namespace SimpleJSON
             throw Bad(start);
         }
 
-        static string ParseString(string s, ref int p)
+        internal static string ParseString(string s, ref int p) // MiniJSON reads its strings with it too
         {
             StringBuilder sb = new StringBuilder();
             p++;
