@@ -241,6 +241,7 @@ public class InGameScreensTests
         Engine.Run(1);
         Assert.True(UI.bingo.isOnUI());
         Assert.NotNull(Engine.FindGui(lines == 0 ? "一次bingo也没达成" : lines + " 因完成bingo"));
+        if (UI.isOnPopup()) Click("是");                  // 6 lines also open the copy-ability popup over the board
         Click("确认");
         Assert.False(UI.bingo.isOnUI());
     }
