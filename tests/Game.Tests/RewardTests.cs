@@ -45,7 +45,7 @@ public class RewardTests
         StartMinigame("touch2");
         int target = int.Parse(new string(Engine.FindGui("目标为").Text.Where(char.IsDigit).ToArray()));
         Assert.True(Engine.ClickGui("开始!!"));
-        Assert.True(Engine.RunUntil(() => Engine.LastGuiControls.Any(c => c.Text == (target - 1).ToString("00")), 60)); // the counter label alone, not a clock that holds the digits
+        Assert.True(Engine.RunUntil(() => Engine.LastGuiControls.Any(c => c.Text == (target - 1).ToString("00")), 60)); // the counter label alone, not "20个宝石" or "30倍" holding its digits
         Assert.True(Engine.ClickGui("停止!!"));
         Engine.Run(20);
         Assert.Equal((1000 * 501).ToString(), moneymanager.GetMoney().number); // the 20-gem table pays x500 on the first try
