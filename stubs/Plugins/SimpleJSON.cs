@@ -5,6 +5,7 @@ using System;
 using System.Collections.Generic;
 using System.Globalization;
 using System.Text;
+using System.Text.Json;
 
 namespace SimpleJSON
 {
@@ -86,97 +87,29 @@ namespace SimpleJSON
             sb.Append('"');
         }
 
-        // Full JSON parser. Empty text gives null (as the old library did); malformed text throws.
+        // Parsed with System.Text.Json. Empty text gives null (as the old library did); malformed text throws.
         public static JSONNode Parse(string aJSON)
         {
             if (aJSON == null || aJSON.Trim().Length == 0) return null;
-            int p = 0;
-            JSONNode n = ParseValue(aJSON, ref p);
-            SkipWs(aJSON, ref p);
-            if (p != aJSON.Length) throw new FormatException("JSON Parse: unexpected text at " + p);
-            return n;
+            using (JsonDocument doc = JsonDocument.Parse(aJSON)) return From(doc.RootElement);
         }
 
-        static void SkipWs(string s, ref int p) { while (p < s.Length && char.IsWhiteSpace(s[p])) p++; }
-
-        static Exception Bad(int p) { return new FormatException("JSON Parse: bad JSON at " + p); }
-
-        static JSONNode ParseValue(string s, ref int p)
+        static JSONNode From(JsonElement e)
         {
-            SkipWs(s, ref p);
-            if (p >= s.Length) throw Bad(p);
-            char c = s[p];
-            if (c == '{')
+            switch (e.ValueKind)
             {
-                JSONClass o = new JSONClass();
-                p++; SkipWs(s, ref p);
-                if (p < s.Length && s[p] == '}') { p++; return o; }
-                while (true)
-                {
-                    SkipWs(s, ref p);
-                    if (p >= s.Length || s[p] != '"') throw Bad(p);
-                    string key = ParseString(s, ref p);
-                    SkipWs(s, ref p);
-                    if (p >= s.Length || s[p] != ':') throw Bad(p);
-                    p++;
-                    o[key] = ParseValue(s, ref p);
-                    SkipWs(s, ref p);
-                    if (p < s.Length && s[p] == ',') { p++; continue; }
-                    if (p < s.Length && s[p] == '}') { p++; return o; }
-                    throw Bad(p);
-                }
+                case JsonValueKind.Object:
+                    JSONClass o = new JSONClass();
+                    foreach (JsonProperty p in e.EnumerateObject()) o[p.Name] = From(p.Value);
+                    return o;
+                case JsonValueKind.Array:
+                    JSONArray a = new JSONArray();
+                    foreach (JsonElement v in e.EnumerateArray()) a.Add(From(v));
+                    return a;
+                case JsonValueKind.String: return new JSONData(e.GetString());
+                case JsonValueKind.Null: return new JSONData(null);
+                default: return new JSONData(e.GetRawText()); // numbers, true and false keep their text
             }
-            if (c == '[')
-            {
-                JSONArray a = new JSONArray();
-                p++; SkipWs(s, ref p);
-                if (p < s.Length && s[p] == ']') { p++; return a; }
-                while (true)
-                {
-                    a.Add(ParseValue(s, ref p));
-                    SkipWs(s, ref p);
-                    if (p < s.Length && s[p] == ',') { p++; continue; }
-                    if (p < s.Length && s[p] == ']') { p++; return a; }
-                    throw Bad(p);
-                }
-            }
-            if (c == '"') return new JSONData(ParseString(s, ref p));
-            int start = p;
-            while (p < s.Length && (char.IsLetterOrDigit(s[p]) || s[p] == '-' || s[p] == '+' || s[p] == '.')) p++;
-            string tok = s.Substring(start, p - start);
-            double d;
-            if (tok == "null") return new JSONData(null);
-            if (tok == "true" || tok == "false" || double.TryParse(tok, NumberStyles.Float, Inv, out d)) return new JSONData(tok);
-            throw Bad(start);
-        }
-
-        internal static string ParseString(string s, ref int p) // MiniJSON reads its strings with it too
-        {
-            StringBuilder sb = new StringBuilder();
-            p++;
-            while (p < s.Length)
-            {
-                char c = s[p++];
-                if (c == '"') return sb.ToString();
-                if (c != '\\') { sb.Append(c); continue; }
-                if (p >= s.Length) break;
-                char e = s[p++];
-                switch (e)
-                {
-                    case 'n': sb.Append('\n'); break;
-                    case 'r': sb.Append('\r'); break;
-                    case 't': sb.Append('\t'); break;
-                    case 'b': sb.Append('\b'); break;
-                    case 'f': sb.Append('\f'); break;
-                    case 'u':
-                        if (p + 4 > s.Length) throw Bad(p);
-                        sb.Append((char)int.Parse(s.Substring(p, 4), NumberStyles.HexNumber, Inv));
-                        p += 4;
-                        break;
-                    default: sb.Append(e); break;
-                }
-            }
-            throw Bad(p);
         }
     }
 
