@@ -9,9 +9,11 @@ using System.Text;
 
 namespace Excel
 {
-    public interface IExcelDataReader : IDataReader
+    /// <summary>The reader's members the game calls.</summary>
+    public interface IExcelDataReader
     {
         DataSet AsDataSet();
+        void Close();
     }
 
     public static class ExcelReaderFactory
@@ -63,39 +65,6 @@ namespace Excel
             return ds;
         }
 
-        // IDataReader / IDataRecord, forwarded to the package's reader.
-        public object this[int i] { get { return r[i]; } }
-        public object this[string name] { get { return r[name]; } }
-        public int Depth { get { return r.Depth; } }
-        public bool IsClosed { get { return r.IsClosed; } }
-        public int RecordsAffected { get { return r.RecordsAffected; } }
-        public int FieldCount { get { return r.FieldCount; } }
         public void Close() { r.Close(); }
-        public void Dispose() { r.Dispose(); }
-        public DataTable GetSchemaTable() { return r.GetSchemaTable(); }
-        public bool NextResult() { return r.NextResult(); }
-        public bool Read() { return r.Read(); }
-        public bool GetBoolean(int i) { return r.GetBoolean(i); }
-        public byte GetByte(int i) { return r.GetByte(i); }
-        public long GetBytes(int i, long fieldOffset, byte[] buffer, int bufferoffset, int length) { return r.GetBytes(i, fieldOffset, buffer, bufferoffset, length); }
-        public char GetChar(int i) { return r.GetChar(i); }
-        public long GetChars(int i, long fieldoffset, char[] buffer, int bufferoffset, int length) { return r.GetChars(i, fieldoffset, buffer, bufferoffset, length); }
-        public IDataReader GetData(int i) { return r.GetData(i); }
-        public string GetDataTypeName(int i) { return r.GetDataTypeName(i); }
-        public DateTime GetDateTime(int i) { return r.GetDateTime(i); }
-        public decimal GetDecimal(int i) { return r.GetDecimal(i); }
-        public double GetDouble(int i) { return r.GetDouble(i); }
-        public Type GetFieldType(int i) { return r.GetFieldType(i); }
-        public float GetFloat(int i) { return r.GetFloat(i); }
-        public Guid GetGuid(int i) { return r.GetGuid(i); }
-        public short GetInt16(int i) { return r.GetInt16(i); }
-        public int GetInt32(int i) { return r.GetInt32(i); }
-        public long GetInt64(int i) { return r.GetInt64(i); }
-        public string GetName(int i) { return r.GetName(i); }
-        public int GetOrdinal(string name) { return r.GetOrdinal(name); }
-        public string GetString(int i) { return r.GetString(i); }
-        public object GetValue(int i) { return r.GetValue(i); }
-        public int GetValues(object[] values) { return r.GetValues(values); }
-        public bool IsDBNull(int i) { return r.IsDBNull(i); }
     }
 }
