@@ -24,7 +24,7 @@ namespace JavaSide
             Debug.Log("java: " + objectName + "." + method + "(" + arg + ")");
             var go = Engine.FindAny(objectName);
             if (ReferenceEquals(go, null)) Debug.LogWarning("UnitySendMessage: object " + objectName + " not found");
-            else Engine.AddTimer(go, 0f, () => Engine.SendMessageTo(objectName, method, arg));
+            else Engine.AddTimer(go, 0f, () => go.SendMessage(method, arg));
         }
 
         /// <summary>A JSON object of string values from name, value pairs.</summary>

@@ -83,14 +83,6 @@ namespace UnityEngine
             }
             return Result<FieldType>(v, found);
         }
-        public void SetStatic<FieldType>(string fieldName, FieldType val)
-        {
-            if (implType == null) return;
-            const BindingFlags f = BindingFlags.Public | BindingFlags.Static | BindingFlags.FlattenHierarchy;
-            var fi = implType.GetField(fieldName, f);
-            if (fi != null) fi.SetValue(null, val);
-            else implType.GetProperty(fieldName, f)?.SetValue(null, val);
-        }
 
         object Invoke(string name, object[] args, bool isStatic, out bool found)
         {

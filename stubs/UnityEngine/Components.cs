@@ -1,4 +1,4 @@
-// Stand-in for Unity's built-in components and assets the scripts touch: Animator (parameters plus
+// Stand-in for Unity's built-in components and assets the scripts touch: Animator (bool parameters plus
 // animation events sent as messages), Animation, AudioSource, AudioClip, ParticleSystem, Renderer,
 // SpriteRenderer, TextMesh, Rigidbody, Camera, Texture, Texture2D (pixels in memory) and Sprite.
 using System;
@@ -11,8 +11,6 @@ namespace UnityEngine
     {
 
         Dictionary<string, bool> bools = new Dictionary<string, bool>();
-        Dictionary<string, int> ints = new Dictionary<string, int>();
-        Dictionary<string, float> floats = new Dictionary<string, float>();
         List<KeyValuePair<string, KeyValuePair<string, float>>> events = new List<KeyValuePair<string, KeyValuePair<string, float>>>();
         string state = "";
 
@@ -37,10 +35,6 @@ namespace UnityEngine
         public void SetBool(string name, bool value) { bools[name] = value; if (value) Fire(name); }
         public bool GetBool(string name) { return bools.TryGetValue(name, out var v) && v; }
         public void SetTrigger(string name) { Fire(name); }
-        public void SetInteger(string name, int value) { ints[name] = value; }
-        public int GetInteger(string name) { return ints.TryGetValue(name, out var v) ? v : 0; }
-        public void SetFloat(string name, float value) { floats[name] = value; }
-        public float GetFloat(string name) { return floats.TryGetValue(name, out var v) ? v : 0f; }
         public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex) { return new AnimatorStateInfo(state); }
 
         void Fire(string parameter)
@@ -60,8 +54,6 @@ namespace UnityEngine
         internal override void OnCloned()
         {
             bools = new Dictionary<string, bool>(bools);
-            ints = new Dictionary<string, int>(ints);
-            floats = new Dictionary<string, float>(floats);
             events = new List<KeyValuePair<string, KeyValuePair<string, float>>>(events);
         }
     }

@@ -44,9 +44,7 @@ namespace UnityEngine
         // ---- hooks and records ----
         public static Action<string> SceneLoader;
         public static readonly List<string> Log = new List<string>();
-        public static readonly List<string> OpenedUrls = new List<string>();
         public static List<GuiControl> LastGuiControls = new List<GuiControl>();
-        public static bool QuitRequested;
         /// <summary>What Physics.Raycast hits (sprites and colliders are not simulated); null = nothing.</summary>
         public static Transform RaycastTarget;
         /// <summary>Fingers held on the screen at once (multi-touch): where each is and what a ray from there hits.</summary>
@@ -157,9 +155,8 @@ namespace UnityEngine
             held = down = up = false; mouse = Vector3.zero; keysDown.Clear();
             LastGuiControls = new List<GuiControl>(); guiNow = new List<GuiControl>(); nextTextField = null;
             lock (Log) Log.Clear();
-            OpenedUrls.Clear();
             time = realTime = 0; timeScale = 1f; frameCount = 0;
-            levelName = ""; QuitRequested = false; RaycastTarget = null; Fingers.Clear();
+            levelName = ""; RaycastTarget = null; Fingers.Clear();
             keyboardText = null; TouchScreenKeyboard.current = null;
             PlayerPrefs.Forget();
             GUI.BeginPass();
@@ -221,13 +218,6 @@ namespace UnityEngine
         {
             foreach (var go in world) if (go.name == name) return go;
             return null;
-        }
-
-        public static void SendMessageTo(string objectName, string method, string arg)
-        {
-            var go = FindAny(objectName);
-            if (ReferenceEquals(go, null)) Debug.LogWarning("SendMessage: object " + objectName + " not found");
-            else go.SendMessage(method, arg);
         }
 
         static readonly Dictionary<(Type, string, int), MethodInfo> methods = new Dictionary<(Type, string, int), MethodInfo>();

@@ -36,10 +36,8 @@ namespace UnityEngine
         public GUIStyle button { get; set; } = new GUIStyle();
         public GUIStyle label { get; set; } = new GUIStyle();
         public GUIStyle textField { get; set; } = new GUIStyle();
-        public GUIStyle box { get; set; } = new GUIStyle();
         public GUIStyle verticalScrollbar { get; set; } = new GUIStyle();
         public GUIStyle verticalScrollbarThumb { get; set; } = new GUIStyle();
-        public GUIStyle horizontalScrollbar { get; set; } = new GUIStyle();
     }
 
     public class GUI

@@ -60,8 +60,8 @@ namespace UnityEngine
         public static void LoadLevel(string name) { Engine.QueueLoad(name, false); }
         public static AsyncOperation LoadLevelAsync(string levelName) { return Engine.QueueLoad(levelName, false); }
         public static AsyncOperation LoadLevelAdditiveAsync(string levelName) { return Engine.QueueLoad(levelName, true); }
-        public static void OpenURL(string url) { Debug.Log("OpenURL: " + url); Engine.OpenedUrls.Add(url); }
-        public static void Quit() { Engine.QuitRequested = true; Engine.Quit(); }
+        public static void OpenURL(string url) { Debug.Log("OpenURL: " + url); }
+        public static void Quit() { Engine.Quit(); }
     }
 
     public sealed class SystemInfo
@@ -212,7 +212,6 @@ namespace UnityEngine
     public sealed class AssetBundle : Object
     {
         readonly Dictionary<string, byte[]> entries = new Dictionary<string, byte[]>(StringComparer.OrdinalIgnoreCase);
-        readonly List<string> names = new List<string>();
 
         public static AssetBundle CreateFromFile(string path)
         {
@@ -225,7 +224,6 @@ namespace UnityEngine
                 var parts = lines[i].Split('\t');
                 if (parts.Length < 3) continue;
                 b.entries[parts[0]] = Convert.FromBase64String(parts[2].Trim());
-                b.names.Add(parts[0]);
             }
             return b;
         }
@@ -238,9 +236,6 @@ namespace UnityEngine
             if (type == typeof(TextAsset)) return new TextAsset(content, last);
             return Assets.Placeholder(type, last);
         }
-        public T LoadAsset<T>(string name) where T : Object { return (T)Load(name, typeof(T)); }
-        public string[] GetAllAssetNames() { return names.ToArray(); }
-        public bool Contains(string name) { return name != null && entries.ContainsKey(name); }
-        public void Unload(bool unloadAllLoadedObjects) { entries.Clear(); names.Clear(); }
+        public void Unload(bool unloadAllLoadedObjects) { entries.Clear(); }
     }
 }
