@@ -27,9 +27,7 @@ public class StartTests
         Player.Exec("tap");
         Engine.Run(2);
         string mpg = moneymanager.MulNumString(moneymanager.MulNumString(moneymanager.GetMPG(), charactercontrol.GetMainCloneCount()), AbilityManager.AddMPG).number;
-        Money gained = new Money(moneymanager.GetMoney());
-        gained.SubMoney(before);
-        Assert.Equal(mpg, gained.number);
+        Assert.Equal(mpg, GameRun.Diff(moneymanager.GetMoney(), before));
         Assert.True(PlayInfoManager.ClickCount > 0);
     }
 
@@ -40,9 +38,7 @@ public class StartTests
         moneymanager.AddMPS("100");
         Money before = new Money(moneymanager.GetMoney());
         Engine.Run(50); // 5 game seconds
-        Money gained = new Money(moneymanager.GetMoney());
-        gained.SubMoney(before);
-        Assert.InRange(int.Parse(gained.number), 400, 600);
+        Assert.InRange(int.Parse(GameRun.Diff(moneymanager.GetMoney(), before)), 400, 600);
         Engine.Run(300);
         Assert.True(System.IO.File.Exists(System.IO.Path.Combine(data, "SaveData" + NetworkConstant.GetUserID())));
     }
