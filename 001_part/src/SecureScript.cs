@@ -95,11 +95,11 @@ public class SecureScript : MonoBehaviour {
 
 		moneymanager.bank_deposit_time = System.DateTime.Parse(datas[7]);
 
-		// This field must have at least three characters, and 't' marks a passed tutorial.
+		// This field must have at least four characters, and 't' marks a passed tutorial.
 		moneymanager.PassTutorial = datas[8][0] == 't';
 		moneymanager.PassTutorial_Bank = datas[8][1] == 't';
 		moneymanager.PassTutorial_Fever = datas[8][2] == 't';
-		moneymanager.PassTutorial_Rate = datas[8][2] == 't';
+		moneymanager.PassTutorial_Rate = datas[8][3] == 't';
 
 		moneymanager.Jam = datas[9];
 		if (moneymanager.Jam == "")
@@ -139,7 +139,7 @@ public class SecureScript : MonoBehaviour {
 		if (datas.Length > 26)
 			moneymanager.DailyMissionCompleteCount = System.Convert.ToInt32(datas[26]);
 		if (datas.Length > 27)
-			moneymanager.LastChangeNickname = System.DateTime.ParseExact(datas[27], "yyMMdd", CultureInfo.InvariantCulture);
+			moneymanager.LastChangeNickname = datas[27] == DateTime.MaxValue.ToString("yyMMdd") ? DateTime.MaxValue : System.DateTime.ParseExact(datas[27], "yyMMdd", CultureInfo.InvariantCulture);
 
 	return "";
 	}

@@ -400,7 +400,7 @@ public partial class moneymanager : MonoBehaviour {
 	  if (_mulval == 1.0f) {
 		  return _val;
 	  }
-	  if (_mulval == 0.0f){
+	  if (_mulval == 0.0f || _val == "0"){
 		  return "0";
 	  }
 

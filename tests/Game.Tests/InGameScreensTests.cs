@@ -144,7 +144,7 @@ public class InGameScreensTests
     }
 
     [Fact]
-    public void J15_DailyGiftPaysByServerDate()
+    public void J15_DailyGiftPaysByServerDate_AndFiveFeversPayTheDailyMission()
     {
         GameRun.ToGameScene();
         Player.Exec("press UI/DailyGiftButton");
@@ -165,6 +165,38 @@ public class InGameScreensTests
         finally { lock (GameRun.Server.State) GameRun.Server.State.TimeOffset = System.TimeSpan.Zero; }
         Assert.Equal(2, moneymanager.DailyGiftLevel);
         Assert.Equal("30", moneymanager.GetJam());
+        Click("是");
+
+        // The daily mission (June and July 2016): five fevers pay level x 100 gems; the next day continues the level.
+        try
+        {
+            lock (GameRun.Server.State) GameRun.Server.State.TimeOffset = new System.DateTime(2016, 6, 10, 12, 0, 0) - System.DateTime.Now;
+            Click("每日任务");
+            Click("更新任务日期");
+            Assert.True(Engine.RunUntil(() => Engine.FindGui("每日任务奖励 1第一轮任务开始") != null, 100));
+            Click("是");
+            UI.SetMenuOff();
+            GameRun.CloseNewTreasures();
+            UI.FeverUpRate = 100f;
+            for (int fever = 0; fever < 5; fever++)
+            {
+                Assert.True(Engine.RunUntil(() => !UI.rulletpoint.IsOnObject(), 150)); // the wing balls after a fever
+                PlayInfoManager.FeverCount = 0;                // the next full gauge is a fever, not a minigame
+                Player.Exec("tap");
+                Assert.True(Engine.RunUntil(() => UI.mState == ingameUI.MenuState.Fever, 10));
+                Assert.True(Engine.RunUntil(() => UI.mState != ingameUI.MenuState.Fever, 150));
+            }
+            Assert.Equal("130", moneymanager.GetJam());
+            Assert.True(Engine.RunUntil(() => !UI.rulletpoint.IsOnObject(), 150));
+            GameRun.CloseNewTreasures();
+            Player.Exec("press UI/DailyGiftButton");
+            Click("每日任务");
+            Assert.NotNull(Engine.FindGui("距今日任务奖励 : 完成任务"));
+            lock (GameRun.Server.State) GameRun.Server.State.TimeOffset += System.TimeSpan.FromDays(1);
+            Click("更新任务日期");
+            Assert.True(Engine.RunUntil(() => Engine.FindGui("每日任务奖励 2第一轮任务开始") != null, 100));
+        }
+        finally { lock (GameRun.Server.State) GameRun.Server.State.TimeOffset = System.TimeSpan.Zero; }
     }
 
     [Fact]

@@ -3,7 +3,7 @@ using System.IO;
 using UnityEngine;
 using Xunit;
 
-/// <summary>J7 local save, J8 server save and load, J27 fingers, J31 logo scene, J33 rank-war counters.</summary>
+/// <summary>J7 local save, J8 server save and load, J27 fingers, J31 logo scene, J33 rank-war counters; the slips of issue 16.</summary>
 public class SaveLoadTests
 {
     static string User { get { return NetworkConstant.GetUserID(); } }
@@ -65,6 +65,23 @@ public class SaveLoadTests
             Assert.Equal("0", moneymanager.GetJam());
         }
         finally { Environment.SetEnvironmentVariable("GAME_DEVICE_ID", null); }
+    }
+
+    [Fact]
+    public void ZeroMpsTimesALargeRewardRateStaysZero_NicknameNeverChangedAndRateFlagSurviveARestart()
+    {
+        string data = GameRun.ToGameScene();
+        moneymanager.AddMPS(moneymanager.MulNumString(moneymanager.GetRootMPS(), 299f)); // a minigame's MPS reward at MPS 0
+        Engine.Run(15);
+        Assert.Equal(1, moneymanager.GetMPS().length);
+        Assert.Equal(1, moneymanager.GetMoney().length);
+        moneymanager.PassTutorial_Fever = true;
+        moneymanager.PassTutorial_Rate = false;
+        Engine.Pause(true);
+
+        GameRun.ToGameScene(data);
+        Assert.False(moneymanager.PassTutorial_Rate);
+        Assert.Equal(DateTime.MaxValue, moneymanager.LastChangeNickname);
     }
 
     [Fact]
