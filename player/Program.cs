@@ -41,7 +41,7 @@ public static class Player
         "ScreenRateText", "ScreenRateUI" };
     // Objects that start inactive: panels that start closed, sub characters not yet bought ("Type.field").
     static readonly HashSet<string> Hidden = new HashSet<string> { "TipsShow", "RwdTips", "charactercontrol.SubCharacters",
-        "LogoScene.Data_Local_Label", "LogoScene.Data_Server_Label" };
+        "LogoScene.Data_Local_Label", "LogoScene.Data_Server_Label", "AchievementUI.AchievementCompleteUI", "UIHelp.pnHelp" };
     static readonly HashSet<string> NotInGameScene = new HashSet<string> { "FirstScene", "LoginScene", "LogoScene", "CheckScene",
         "RankWarInfoManager" };
 
@@ -60,6 +60,8 @@ public static class Player
         ["AchievementUI.AchievementItemArray"] = "#108",
     };
     const int DefaultArrayLength = 16;
+    // Values the scene sets ("Type.field"): the shipped first scene checks for updates.
+    static readonly Dictionary<string, object> Values = new Dictionary<string, object> { ["ResourceManager.Check_Update"] = true };
 
     // A blank placeholder object carries the usual visual parts, so GetComponent on it finds them.
     static readonly Type[] Blank = { typeof(GUITexture), typeof(GUIText), typeof(SpriteRenderer), typeof(TextMesh),
@@ -79,18 +81,25 @@ public static class Player
         ["ScreenRateText"] = new[] { "GUIText" },
         ["Bank.WidthdrawOKButton"] = new[] { "ScreenRateUI", "label/ScreenRateText" },
         ["LogoScene.PopupBox_Text"] = new[] { "ScreenRateText" },
+        ["ingameUI.Rullet_Today_Start_Button"] = new[] { "Label/TextMesh" },
     };
+    // Placeholders that are objects of the scene, not children of their owner: the first scene's download screen
+    // goes when LoginScene loads, while ResourceManager stays.
+    static readonly HashSet<string> InScene = new HashSet<string> { "ResourceManager.mDownloadUI", "ResourceManager.mSlider",
+        "ResourceManager.mDownloadTips", "ResourceManager.mDownloadProgress" };
     // Prefab fields whose copies start shown (other GameObject fields start hidden).
     static readonly HashSet<string> Shown = new HashSet<string> { "AbilityUI.AbilityIcon" };
     // Empty child points a script picks from by index (coin spawn points).
     static readonly Dictionary<string, int> Points = new Dictionary<string, int> { ["moneyapear"] = 11 };
     // Placeholders that hold parts as children ("Type.field" -> count, what each part carries besides the
-    // blank parts): the bingo board's 25 number sprites; a bingo ball is caught on its first child.
+    // blank parts): the bingo board's 25 number sprites; a bingo ball or a wing ball is caught on its first child.
     static readonly Dictionary<string, (int n, string[] with)> Parts = new Dictionary<string, (int, string[])>
     {
         ["BingoManager.BoardImgRoot"] = (25, new[] { "Animator" }),
         ["BingoManager.AppearObject"] = (1, new string[0]),
         ["BingoManager.AppearObject2"] = (1, new string[0]),
+        ["RulletPointManager.PointObjRoot0"] = (1, new string[0]),
+        ["RulletPointManager.PointObjRoot1"] = (1, new string[0]),
     };
 
     // Animation events: the clip of a state sends a message to the object's scripts.
@@ -187,6 +196,7 @@ public static class Player
         foreach (var f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic))
         {
             if (!f.IsPublic && f.GetCustomAttribute<SerializeField>() == null) continue;
+            if (Values.TryGetValue(t.Name + "." + f.Name, out var value)) { f.SetValue(c, value); continue; }
             if (f.GetValue(c) != null) continue;
             if (f.FieldType == typeof(string)) { f.SetValue(c, ""); continue; } // Unity serializes strings as ""
             Fields.TryGetValue(t.Name + "." + f.Name, out var spec);
@@ -221,7 +231,7 @@ public static class Player
         if (type == typeof(GameObject) || type == typeof(Transform) || typeof(Component).IsAssignableFrom(type))
         {
             var child = new GameObject(name);
-            child.transform.parent = owner.transform;
+            if (!InScene.Contains(owner.GetType().Name + "." + field)) child.transform.parent = owner.transform;
             foreach (var b in Blank) child.AddComponent(b);
             child.GetComponent<GUITexture>().texture = Resources.Load("placeholder/" + name, typeof(Texture2D)) as Texture2D;
             child.GetComponent<SpriteRenderer>().sprite = child.GetComponent<UnityEngine.UI.Image>().sprite = Resources.Load("placeholder/" + name, typeof(Sprite)) as Sprite;
@@ -263,6 +273,8 @@ public static class Player
                 break;
             case "clickat": Engine.ClickAt(F(a[1]), F(a[2])); break;
             case "tap": Engine.ClickAt(Engine.ScreenWidth / 2f, Engine.ScreenHeight / 2f); break;
+            case "fingers": Fingers(a.Skip(1).ToArray()); break;
+            case "drag": Drag(line.Trim().Split(' ', StringSplitOptions.RemoveEmptyEntries).Skip(1).Select(F).ToArray()); break;
             case "call":
                 var go = Find(a[1]);
                 if (go == null) Console.WriteLine("player: no object " + a[1]);
@@ -272,10 +284,13 @@ public static class Player
             case "type": Engine.KeyboardText = line.Trim().Substring(5); Engine.SetTextField(Engine.KeyboardText); break;
             case "key": Engine.PressKey((KeyCode)Enum.Parse(typeof(KeyCode), a[1])); Engine.Step(); break;
             case "load": Application.LoadLevel(a[1]); Engine.Step(); break;
-            case "gui": foreach (var c in Engine.LastGuiControls) Console.WriteLine("  " + c); break;
+            case "gui":
+                foreach (var c in Engine.LastGuiControls) Console.WriteLine("  " + c);
+                foreach (var t in Engine.ShownTexts()) Console.WriteLine("  " + t);
+                break;
             case "money": Console.WriteLine("player: money " + moneymanager.NumToMoneyWon(moneymanager.GetMoney()) + " MPS " + moneymanager.NumToMoneyWon(moneymanager.GetMPS())); break;
             case "quit": Engine.Quit(); return false;
-            default: Console.WriteLine("player: commands are run N | seconds S | click TEXT | clickat X Y | tap | press OBJECT[/FIELD] | call OBJECT METHOD [ARG] | type TEXT | key KEY | load SCENE | gui | money | quit"); break;
+            default: Console.WriteLine("player: commands are run N | seconds S | click TEXT | clickat X Y | tap | fingers OBJECT OBJECT | drag X1 Y1 X2 Y2 | press OBJECT[/FIELD] | call OBJECT METHOD [ARG] | type TEXT | key KEY | load SCENE | gui | money | quit"); break;
         }
         return true;
     }
@@ -305,6 +320,36 @@ public static class Player
         Engine.RaycastTarget = null;
         if (gt != null) gt.pixelInset = inset;
         if (layout != null) layout.enabled = true;
+    }
+
+    /// <summary>Holds a finger on each object for a frame (multi-touch); a ray from a finger hits the object's first
+    /// child (the part a ball is caught on), or the object when it has none.</summary>
+    public static void Fingers(string[] paths)
+    {
+        foreach (var path in paths)
+        {
+            var go = Find(path);
+            if (go == null) { Console.WriteLine("player: no object " + path); Engine.Fingers.Clear(); return; }
+            float at = 100 * (Engine.Fingers.Count + 1);
+            Engine.Fingers.Add((new Vector2(at, at), go.transform.childCount > 0 ? go.transform.GetChild(0) : go.transform));
+        }
+        Engine.Step();
+        Engine.Fingers.Clear();
+    }
+
+    /// <summary>A finger drag from one screen point to another (origin bottom-left): down, moved over 5 frames,
+    /// held still a frame (so a list stops where it was dragged to), up.</summary>
+    public static void Drag(float[] p)
+    {
+        Engine.MouseDown(p[0], p[1]);
+        Engine.Step();
+        for (int i = 1; i <= 6; i++)
+        {
+            Engine.MouseMove(p[0] + (p[2] - p[0]) * Math.Min(i, 5) / 5, p[1] + (p[3] - p[1]) * Math.Min(i, 5) / 5);
+            Engine.Step();
+        }
+        Engine.MouseUp(p[2], p[3]);
+        Engine.Step();
     }
 
     // What a scene button's OnClick does: the named method of a script on the object, with its one argument.

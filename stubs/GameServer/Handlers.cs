@@ -168,6 +168,8 @@ public partial class GameServer
     static string Str(JsonObject q, string k) { var n = q[k]; return n == null ? "" : n.ToString(); }
     static double Num(string s) { double d; return double.TryParse(s, NumberStyles.Float, CultureInfo.InvariantCulture, out d) ? Math.Floor(d) : 0; }
     static long Lng(JsonObject q, string k) { return (long)Num(Str(q, k)); }
+    // Versions compare by their numbers when both are numbered (1.0.10 > 1.0.9), else as text.
+    static bool Older(string sent, string current) { Version a, b; return Version.TryParse(sent, out a) && Version.TryParse(current, out b) ? a < b : string.CompareOrdinal(sent, current ?? "") < 0; }
     static void Fail(JsonObject o, string msg) { o["resultCode"] = 0; o["resultMessage"] = msg; }
     string RoundKey(int hoursBack) { return State.Kst().AddHours(-hoursBack).ToString("yyyyMMddHH"); }
     string WarKey(int daysBack) { return State.Kst().AddDays(-daysBack).ToString("yyyyMMdd"); }
@@ -183,7 +185,10 @@ public partial class GameServer
         switch (p)
         {
             case "protocolDateCheck": o["resultMessage"] = now; break;
-            case "protocolVersionCheck": o["resultMessage"] = "version " + Str(q, "version"); break;
+            case "protocolVersionCheck":
+                if (Older(Str(q, "version"), State.ClientVersion)) Fail(o, "发现新版本 " + State.ClientVersion + "，请更新后再进入游戏。");
+                else o["resultMessage"] = "version " + Str(q, "version");
+                break;
             case "protocolRulletDate": o["今日"] = now; break;
             case "protocolVipListR": o["vipLevel"] = Vip(user); break;
             case "protocolGiftListR": o["giftList"] = GiftList(user); break;

@@ -16,6 +16,7 @@ public class State
     public class TeamEntry { public string UserID, Nickname; public int Item1, Item2; public Dictionary<string, long> Values = new Dictionary<string, long>(); }
 
     public TimeSpan TimeOffset;                                                       // added to the server clock
+    public string ClientVersion;                                                      // current game version: an older one must update
     public Dictionary<string, string> Switches = new Dictionary<string, string>();     // switchCode -> status
     public Dictionary<int, List<string>> Notices = new Dictionary<int, List<string>>(); // noticeCategory -> contents
     public Dictionary<string, List<Goods>> RedeemCodes = new Dictionary<string, List<Goods>>();

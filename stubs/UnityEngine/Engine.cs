@@ -164,8 +164,10 @@ namespace UnityEngine
         }
 
         // ---- application events ----
+        /// <summary>Leaving the app, as on a phone: focus goes and the app pauses, then OnApplicationQuit.</summary>
         public static void Quit()
         {
+            Pause(true);
             foreach (var b in behaviours.ToArray()) if (!b.destroyed && b.awoken) Call(b, "OnApplicationQuit", new object[0]);
         }
 
@@ -218,6 +220,18 @@ namespace UnityEngine
         {
             foreach (var go in world) if (go.name == name) return go;
             return null;
+        }
+
+        /// <summary>The texts shown now: each GUIText, TextMesh and UI.Text with text on an active object, with its object's name.</summary>
+        public static IEnumerable<string> ShownTexts()
+        {
+            foreach (var go in world.ToArray())
+                if (go.activeInHierarchy)
+                    foreach (var c in go.components)
+                    {
+                        string text = c.destroyed ? null : c is GUIText g && g.enabled ? g.text : c is TextMesh m ? m.text : c is UI.Text t && t.enabled ? t.text : null;
+                        if (!string.IsNullOrEmpty(text)) yield return c.GetType().Name + " '" + text + "' (" + go.name + ")";
+                    }
         }
 
         static readonly Dictionary<(Type, string, int), MethodInfo> methods = new Dictionary<(Type, string, int), MethodInfo>();

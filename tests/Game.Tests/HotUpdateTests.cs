@@ -34,12 +34,11 @@ public class HotUpdateTests : IDisposable
 
     public void Dispose() { Offer(null); }
 
-    // Boots with Check_Update on (as a build with updates would) and waits for the login scene; the
-    // download runs on its own thread, so frames wait a little for it.
+    // Boots (the first scene checks for updates) and waits for the login scene; the download runs on its
+    // own thread, so frames wait a little for it.
     static bool BootWithUpdate()
     {
         GameRun.Boot(GameRun.NewDataPath());
-        ResourceManager.GetSingleton().Check_Update = true;
         return Engine.RunUntil(() => { Thread.Sleep(2); return Application.loadedLevelName == "LoginScene"; }, 2000);
     }
 

@@ -181,6 +181,7 @@ public class InGameScreensTests
             for (int fever = 0; fever < 5; fever++)
             {
                 Assert.True(Engine.RunUntil(() => !UI.rulletpoint.IsOnObject(), 150)); // the wing balls after a fever
+                GameRun.CloseNewTreasures();
                 PlayInfoManager.FeverCount = 0;                // the next full gauge is a fever, not a minigame
                 Player.Exec("tap");
                 Assert.True(Engine.RunUntil(() => UI.mState == ingameUI.MenuState.Fever, 10));
@@ -219,6 +220,10 @@ public class InGameScreensTests
         Assert.True(moneymanager.CompareStr(moneymanager.GetMoney(), moneymanager.AddNumString(before, "30000")));
         Engine.Run(60);
         Assert.Equal(ingameUI.MenuState.None, UI.mState);
+        string points = PlayInfoManager.RulletPoint;      // the wing balls stay 10 s after the burst: two fingers catch both
+        Player.Exec("fingers RulletPointManager/PointObjRoot0 RulletPointManager/PointObjRoot1");
+        Assert.Equal(moneymanager.AddNumString(points, "2"), PlayInfoManager.RulletPoint);
+        Assert.False(UI.rulletpoint.IsOnObject());
     }
 
     static bool TapUntil(System.Func<bool> done, int taps)
@@ -242,10 +247,7 @@ public class InGameScreensTests
         char[] marks = save.Substring(0, 25).ToCharArray();
         foreach (var number in new[] { bingo.AppearObjectNumber, bingo.AppearObjectNumber2 })
             marks[save.IndexOf((char)('a' + int.Parse(number.text) - 1), 25) - 25] = '1';
-        Engine.Fingers.Add((new Vector2(200, 900), bingo.AppearObject.transform.GetChild(0)));
-        Engine.Fingers.Add((new Vector2(400, 200), bingo.AppearObject2.transform.GetChild(0)));
-        Engine.Step();
-        Engine.Fingers.Clear();
+        Player.Exec("fingers BingoManager/AppearObject BingoManager/AppearObject2");
         return marks;
     }
 

@@ -15,7 +15,7 @@ public class ShopBankTreasureTests
     static void Click(string text, int nth = 0) { GameRun.Click(Engine.LastGuiControls.Where(x => x.Kind == "Button" && x.Text == text).ElementAt(nth).Rect); }
     static void Yes() { Engine.Run(1); Click("是"); GameRun.CloseNewTreasures(); } // the popup is drawn from the next frame
     static void Tap(float x, float y) { Engine.ClickAt(x, Engine.ScreenHeight - y); } // GUI coordinates
-    static void Drag(float x, float y0, float y1) { Engine.MouseDown(x, y0); Engine.Step(); Engine.MouseMove(x, y1); Engine.Step(); Engine.MouseUp(x, y1); Engine.Run(5); }
+    static void Drag(float x, float y0, float y1) { Player.Exec($"drag {x} {y0} {x} {y1}"); Engine.Run(5); }
 
     // A workbook of one sheet, cells as inline strings.
     static string Xlsx(params string[][] rows)
@@ -102,7 +102,8 @@ public class ShopBankTreasureTests
         moneymanager.AddMoney("5000");
         GameRun.CloseNewTreasures();
         Player.Exec("press UI/Button3");
-        Drag(100, 150, 850); // down to the gem rows 10-13
+        Drag(100, 100, 1100);
+        Drag(100, 100, 1100); // down to the gem rows 10-13
         Time.timeScale = 0f; // no idle income in the x2 check
         var today = new Money(RankWarInfoManager.Today_GetMoney);
         Click("100宝石", 0); // type 3: money x2
@@ -121,7 +122,8 @@ public class ShopBankTreasureTests
         Yes();
         Assert.Equal((SupportObjManager.maxcount, "600"), (SupportObjManager.ObjList.Count, moneymanager.GetJam()));
         Time.timeScale = 1f;
-        Drag(100, 850, 150);
+        Drag(100, 1100, 100);
+        Drag(100, 1100, 100);
         int orders;
         lock (GameRun.Server.State) orders = GameRun.Server.State.PayOrders.Count;
         Click("￥ 6"); // 60 gems for money

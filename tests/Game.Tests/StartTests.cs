@@ -2,7 +2,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-/// <summary>J1 start, J5 tap for money, J6 idle income and autosave, J7 local save and load.</summary>
+/// <summary>J1 start, J5 tap for money, J6 idle income and autosave, J7 local save and load (also on leaving the game).</summary>
 public class StartTests
 {
     [Fact]
@@ -41,5 +41,15 @@ public class StartTests
         Assert.InRange(int.Parse(GameRun.Diff(moneymanager.GetMoney(), before)), 400, 600);
         Engine.Run(300);
         Assert.True(System.IO.File.Exists(System.IO.Path.Combine(data, "SaveData" + NetworkConstant.GetUserID())));
+    }
+
+    [Fact]
+    public void MoneySinceTheLastAutosaveIsKeptAfterQuitAndANewStart()
+    {
+        string data = GameRun.ToGameScene();
+        moneymanager.AddMoney("123456");
+        Assert.False(Player.Exec("quit"));
+        GameRun.ToGameScene(data);
+        Assert.Equal("123456", moneymanager.GetMoney().number);
     }
 }
