@@ -343,11 +343,12 @@ public static class Player
     {
         Engine.MouseDown(p[0], p[1]);
         Engine.Step();
-        for (int i = 1; i <= 6; i++)
+        for (int i = 1; i <= 5; i++)
         {
-            Engine.MouseMove(p[0] + (p[2] - p[0]) * Math.Min(i, 5) / 5, p[1] + (p[3] - p[1]) * Math.Min(i, 5) / 5);
+            Engine.MouseMove(p[0] + (p[2] - p[0]) * i / 5, p[1] + (p[3] - p[1]) * i / 5);
             Engine.Step();
         }
+        Engine.Step(); // held still
         Engine.MouseUp(p[2], p[3]);
         Engine.Step();
     }

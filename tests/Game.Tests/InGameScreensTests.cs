@@ -180,16 +180,14 @@ public class InGameScreensTests
             UI.FeverUpRate = 100f;
             for (int fever = 0; fever < 5; fever++)
             {
-                Assert.True(Engine.RunUntil(() => !UI.rulletpoint.IsOnObject(), 150)); // the wing balls after a fever
-                GameRun.CloseNewTreasures();
                 PlayInfoManager.FeverCount = 0;                // the next full gauge is a fever, not a minigame
                 Player.Exec("tap");
                 Assert.True(Engine.RunUntil(() => UI.mState == ingameUI.MenuState.Fever, 10));
                 Assert.True(Engine.RunUntil(() => UI.mState != ingameUI.MenuState.Fever, 150));
+                Assert.True(Engine.RunUntil(() => !UI.rulletpoint.IsOnObject(), 150)); // the wing balls after a fever
+                GameRun.CloseNewTreasures();
             }
             Assert.Equal("130", moneymanager.GetJam());
-            Assert.True(Engine.RunUntil(() => !UI.rulletpoint.IsOnObject(), 150));
-            GameRun.CloseNewTreasures();
             Player.Exec("press UI/DailyGiftButton");
             Click("每日任务");
             Assert.NotNull(Engine.FindGui("距今日任务奖励 : 完成任务"));

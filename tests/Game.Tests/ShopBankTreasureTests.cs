@@ -15,7 +15,7 @@ public class ShopBankTreasureTests
     static void Click(string text, int nth = 0) { GameRun.Click(Engine.LastGuiControls.Where(x => x.Kind == "Button" && x.Text == text).ElementAt(nth).Rect); }
     static void Yes() { Engine.Run(1); Click("是"); GameRun.CloseNewTreasures(); } // the popup is drawn from the next frame
     static void Tap(float x, float y) { Engine.ClickAt(x, Engine.ScreenHeight - y); } // GUI coordinates
-    static void Drag(float x, float y0, float y1) { Player.Exec($"drag {x} {y0} {x} {y1}"); Engine.Run(5); }
+    static void Drag(float x, float y0, float y1) { Player.Drag(new[] { x, y0, x, y1 }); Engine.Run(5); }
 
     // A workbook of one sheet, cells as inline strings.
     static string Xlsx(params string[][] rows)
