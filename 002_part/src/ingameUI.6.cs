@@ -956,6 +956,32 @@ public partial class ingameUI : MonoBehaviour
         }
 
     }
+    // A fever counts for the daily mission only inside the event and on the mission's own day.
+    IEnumerator RequestDailyMissionFever()
+    {
+        JSONClass jsonParam = new JSONClass();
+        jsonParam["requestProtocol"] = "protocolDateCheck";
+
+        byte[] byteArray = System.Text.Encoding.UTF8.GetBytes(jsonParam.ToString());
+        WWW w = new WWW(NetworkConstant.TOUCHTOUCH_API_URL, byteArray);
+
+        yield return w;
+
+        if (w.error == null && w.text != "null")
+        {
+            JSONNode N = JSONNode.Parse(w.text);
+            if (N[NetworkConstant.KEY_RESULT_CODE].AsInt == NetworkConstant.VALUE_RESULT_CODE_SUCCESS)
+            {
+                DateTime ServerNow = System.DateTime.Parse(N[NetworkConstant.KEY_RESULT_MESSAGE]);
+                if (ServerNow >= new DateTime(2016, 6, 1) && ServerNow < new DateTime(2016, 8, 1) && ServerNow.Date == moneymanager.LastMissionTime.Date
+                    && moneymanager.DailyMissionCompleteCount < 5 && ++moneymanager.DailyMissionCompleteCount == 5)
+                {
+                    moneymanager.AddJam((moneymanager.DailyMissionLevel * 100).ToString());
+                }
+            }
+        }
+        w.Dispose();
+    }
     IEnumerator RequestDailyMissionDate()
     {
         if (NetworkConstant.isRankWarScene())

@@ -575,8 +575,8 @@ public partial class ingameUI : MonoBehaviour {
 		if (mState == MenuState.Fever) {
 			rulletpoint.OnEndFever();
 			fevergauge = 0;
-			if (moneymanager.DailyMissionLevel != -1 && moneymanager.DailyMissionCompleteCount < 5 && ++moneymanager.DailyMissionCompleteCount == 5)
-				moneymanager.AddJam((moneymanager.DailyMissionLevel * 100).ToString());
+			if (moneymanager.DailyMissionLevel != -1 && moneymanager.DailyMissionCompleteCount < 5)
+				StartCoroutine(RequestDailyMissionFever());
 			mState = ingameUI.MenuState.None;
 		}
 	}

@@ -167,7 +167,8 @@ public class InGameScreensTests
         Assert.Equal("30", moneymanager.GetJam());
         Click("是");
 
-        // The daily mission (June and July 2016): five fevers pay level x 100 gems; the next day continues the level.
+        // The daily mission (June and July 2016): five fevers on the mission's day pay level x 100 gems; a fever on
+        // a later day does not count; the next day continues the level.
         try
         {
             lock (GameRun.Server.State) GameRun.Server.State.TimeOffset = new System.DateTime(2016, 6, 10, 12, 0, 0) - System.DateTime.Now;
@@ -178,7 +179,7 @@ public class InGameScreensTests
             UI.SetMenuOff();
             GameRun.CloseNewTreasures();
             UI.FeverUpRate = 100f;
-            for (int fever = 0; fever < 5; fever++)
+            void Fever()
             {
                 PlayInfoManager.FeverCount = 0;                // the next full gauge is a fever, not a minigame
                 Player.Exec("tap");
@@ -187,6 +188,12 @@ public class InGameScreensTests
                 Assert.True(Engine.RunUntil(() => !UI.rulletpoint.IsOnObject(), 150)); // the wing balls after a fever
                 GameRun.CloseNewTreasures();
             }
+            for (int fever = 0; fever < 4; fever++) Fever();
+            lock (GameRun.Server.State) GameRun.Server.State.TimeOffset += System.TimeSpan.FromDays(1);
+            Fever();
+            Assert.Equal(4, moneymanager.DailyMissionCompleteCount);
+            lock (GameRun.Server.State) GameRun.Server.State.TimeOffset -= System.TimeSpan.FromDays(1);
+            Fever();
             Assert.Equal("130", moneymanager.GetJam());
             Player.Exec("press UI/DailyGiftButton");
             Click("每日任务");
