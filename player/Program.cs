@@ -122,6 +122,8 @@ public static class Player
     {
         Engine.Reset();
         Engine.SceneLoader = BuildScene;
+        Engine.RealTimeFrame = () => ResourceManager.GetSingleton() != null    // the update package downloads on its own thread
+            && ResourceManager.GetSingleton().CheckResourceState == ResourceManager.CheckResourceStateEnum.WaitForDownloadPackageFile;
         Application.LoadLevel("FirstScene");
         Engine.Step();
     }

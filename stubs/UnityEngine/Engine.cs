@@ -43,6 +43,8 @@ namespace UnityEngine
 
         // ---- hooks and records ----
         public static Action<string> SceneLoader;
+        /// <summary>Set by the start: while it answers true, a frame takes its real length (a thread of the game, such as a download, needs the time).</summary>
+        public static Func<bool> RealTimeFrame;
         public static readonly List<string> Log = new List<string>();
         public static List<GuiControl> LastGuiControls = new List<GuiControl>();
         /// <summary>What Physics.Raycast hits (sprites and colliders are not simulated); null = nothing.</summary>
@@ -118,6 +120,7 @@ namespace UnityEngine
             realTime += FrameTime;
             frameCount++;
             behaviours.RemoveAll(b => b.destroyed);
+            if (RealTimeFrame != null && RealTimeFrame()) System.Threading.Thread.Sleep((int)(FrameTime * 1000));
         }
 
         public static void Run(int frames) { for (int i = 0; i < frames; i++) Step(); }
