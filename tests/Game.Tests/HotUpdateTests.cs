@@ -1,7 +1,6 @@
 using System;
 using System.IO;
 using System.Text;
-using System.Threading;
 using UnityEngine;
 using Xunit;
 
@@ -34,12 +33,12 @@ public class HotUpdateTests : IDisposable
 
     public void Dispose() { Offer(null); }
 
-    // Boots (the first scene checks for updates) and waits for the login scene; the download runs on its
-    // own thread, so frames wait a little for it.
+    // Boots (the first scene checks for updates) and waits for the login scene; while the download runs on its
+    // own thread, the player's frames take their real length.
     static bool BootWithUpdate()
     {
         GameRun.Boot(GameRun.NewDataPath());
-        return Engine.RunUntil(() => { Thread.Sleep(2); return Application.loadedLevelName == "LoginScene"; }, 2000);
+        return Engine.RunUntil(() => Application.loadedLevelName == "LoginScene", 2000);
     }
 
     [Theory]
