@@ -244,14 +244,15 @@ public class AbilityUI : MonoBehaviour {
             }
 
         }
+        bool changed = isShow != _val;
         isShow = _val;
-        if (isShow)
+        if (changed && isShow)
         {
-            // Show and hide apply equal and opposite offsets. The isShow flag is what keeps them
-            // paired.
+            // Show and hide apply equal and opposite offsets, only when isShow changes, so they
+            // stay paired.
             this.transform.position = this.transform.position + new Vector3(1.25f, 0f, 10f);
         }
-        else
+        else if (changed)
         {
             this.transform.position = this.transform.position - new Vector3(1.25f, 0f, 10f);
         }
