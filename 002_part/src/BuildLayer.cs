@@ -301,6 +301,8 @@ public class BuildLayer : MonoBehaviour {
 			SetLevelPrice100();
 		}else{
 			Floor = System.Convert.ToInt32(_data);
+			build_price = new Money("0");
+			SetLevelAll();
 		}
 	}
 	
