@@ -22,10 +22,13 @@ public class LayerUserInfo : MonoBehaviour {
 
 	// Use this for initialization
 	void Start () {
-		// Subscribed in Start and never removed, so after this object is destroyed the event still
-		// points at it.
+		// Subscribed in Start and removed in OnDestroy.
 		GameSwitch.OnshareReward += onShareReward;
 		updataUserInfo ();
+	}
+
+	void OnDestroy () {
+		GameSwitch.OnshareReward -= onShareReward;
 	}
 
 	public void touchclose(){
@@ -143,11 +146,13 @@ public class LayerUserInfo : MonoBehaviour {
 				if(getLocalTime()-PlayerPrefs.GetInt("shareTime")>86400)
 				{
 					moneymanager.AddJam("5");
+					PlayerPrefs.SetInt ("shareTime",getLocalTime());
 					tip.ShowTipsOne("恭喜您, 获得5钻石", tipSure);
 				}
 			}else
 			{
 				moneymanager.AddJam("5");
+				PlayerPrefs.SetInt ("shareTime",getLocalTime());
 				tip.ShowTipsOne ("恭喜您, 获得5钻石", tipSure);
 			}
 			PlayerPrefs.SetInt ("shareCount",shareCount);
