@@ -1175,7 +1175,7 @@ public class MinigameManager : MonoBehaviour
                 RewardInfo_Label += "尝试次数\t/\t奖励\n";
                 for (int i = 10; i > 0; --i)
                 {
-                    RewardInfo_Label += string.Format("{0}次/{1}层 扩建\n", i, GetGameRewardRate_Type2(i) * 10);
+                    RewardInfo_Label += string.Format("{0}次/{1}层 扩建\n", (10 - (i - 1)), GetGameRewardRate_Type2(i) * 10);
                 }
                 break;
 
