@@ -190,7 +190,7 @@ public class RankLayer : MonoBehaviour
 			btn_last.gameObject.SetActive(true);
 		}
 	
-		if (dataTable != null && dataTable.Count > 0 && ((currentPage + 1) * UserHeads.Length) >= dataTable.Count) {
+		if (dataTable == null || ((currentPage + 1) * UserHeads.Length) >= dataTable.Count) {
 			btn_next.gameObject.SetActive(false);
 		} else {
 			btn_next.gameObject.SetActive(true);
