@@ -427,6 +427,7 @@ public class TutorialManager : MonoBehaviour {
 		// Exit is offered only during the main steps, not during the one-time tips.
 		if( nowStep == Step.Click || nowStep == Step.Buy1 || nowStep == Step.Buy2 || nowStep == Step.Build ){
 			if( GUI.Button( ScreenRateUI.mRect(470,70,150,50),"退出教程") ) {//退出新手指引教程按钮
+				Time.timeScale = 1.0f;
 				nowStep = Step.None;
 				MenuOnOff(true);
 				AbilityManager.Instance.enabled = true;
