@@ -950,7 +950,7 @@ public class charactercontrol : MonoBehaviour
 					LoadDataForWar(_arrCharData[0]);
 					if (_arrCharData[1] != NetworkConstant.GetUserID())
 					{
-						SetZero();
+						SetZeroForWar();
 					}
 				}
 				else
