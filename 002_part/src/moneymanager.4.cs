@@ -680,9 +680,15 @@ public partial class moneymanager : MonoBehaviour {
 		Jam = "0";
 		
 		foreach(Price_Node _node in Menu1_Nodes)
+		{
+			_node.SetZero();
 			_node.level = 0;
+		}
 		foreach(Price_Node _node in Menu2_Nodes)
+		{
+			_node.SetZero();
 			_node.level = 0;
+		}
 		Menu2_Nodes [0].level = 1;
 		foreach(Price_Node _node in Menu1_Nodes)
 			_node.SetPriceByLevel(true);
