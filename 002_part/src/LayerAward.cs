@@ -58,6 +58,13 @@ public class LayerAward : MonoBehaviour
         m_severData = new Hashtable();
 	}
 
+	void OnDestroy () {
+        MainConnection.GetSingleton().OnReceiceCash -= new MainConnection.OnReceiceCashHander(onReveiveSeverData);
+        MainConnection.GetSingleton().OnReceiveConFirm -= new MainConnection.OnReceiveSeverConfirm(onReceiveConfirm);
+        GameSwitch.OnshareSuccess -= new GameSwitch.OnshareSuccessHander(OnShareSuccess);
+        GameSwitch.OnshareFail -= new GameSwitch.OnshareFailHander(onShareFail);
+	}
+
     public bool isOnUI()
     {
        return isShow;

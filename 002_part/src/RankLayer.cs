@@ -43,6 +43,11 @@ public class RankLayer : MonoBehaviour
 		GameSwitch.OnshareRankReward += OnRankShareRwd;
 	}
 
+	void OnDestroy ()
+	{
+		GameSwitch.OnshareRankReward -= OnRankShareRwd;
+	}
+
 	//加载服务器头像
 	IEnumerator getTexture2d(GameObject image, string url) {
 		//图片是头像本地路径
@@ -296,10 +301,12 @@ public class RankLayer : MonoBehaviour
 				if (isOverTimeInterval > 86400) {
 					//若在时间内，则分享获取钻石
 					moneymanager.AddJam ("5");
+					PlayerPrefs.SetInt ("shareTime", getLocalTime ());
 					tip.ShowTipsOne ("恭喜您, 获得5钻石", tipSure);
 				}
 			}else{
 				moneymanager.AddJam ("5");
+				PlayerPrefs.SetInt ("shareTime", getLocalTime ());
 				tip.ShowTipsOne ("恭喜您, 获得5钻石", tipSure);
 			}
 			PlayerPrefs.SetInt ("shareCount", shareCount);

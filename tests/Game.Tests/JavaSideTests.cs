@@ -55,22 +55,29 @@ public class JavaSideTests
         GameRun.ToGameScene();
         Money before = new Money(moneymanager.GetJam());
         Player.Press("UI/buttonHead");
-        Player.Exec("call LayerUserInfo touchshare");
-        Engine.Run(3);
+        for (int i = 0; i < 2; i++)
+        {
+            Player.Exec("call LayerUserInfo touchshare");
+            Engine.Run(3);
+        }
         Assert.Equal("5", Gained(before));
     }
 
     [Fact]
-    public void RankShareGivesFiveGemsAtMostFiveTimes()
+    public void RankShareGivesFiveGemsOnceADay()
     {
         GameRun.ToGameScene();
         Money before = new Money(moneymanager.GetJam());
         Player.Press("UI/ButtonRank");
-        for (int i = 0; i < 6; i++)
+        for (int i = 0; i < 3; i++)
         {
             Player.Exec("call RankLayer OnBtnSahreClick");
             Engine.Run(3);
         }
-        Assert.Equal("25", Gained(before));
+        Assert.Equal("5", Gained(before));
+        PlayerPrefs.SetInt("shareTime", PlayerPrefs.GetInt("shareTime") - 86401); // a day later
+        Player.Exec("call RankLayer OnBtnSahreClick");
+        Engine.Run(3);
+        Assert.Equal("10", Gained(before));
     }
 }
