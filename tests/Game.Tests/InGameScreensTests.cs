@@ -57,6 +57,19 @@ public class InGameScreensTests
     }
 
     [Fact]
+    public void J26_ExitingTheTutorialWhileItPausesForAPurchaseResumesTheGame()
+    {
+        GameRun.ToGameScene(keepTutorial: true);
+        Engine.Run(52);
+        Player.Exec("tap");
+        moneymanager.AddMoney("60");
+        Engine.Run(1);
+        Assert.Equal(0f, Time.timeScale);
+        Player.Exec("click 退出教程");
+        Assert.Equal(1f, Time.timeScale);
+    }
+
+    [Fact]
     public void J25_NoticeOpensAfterTheTutorialAndAgainUntilTickedAsRead()
     {
         GameRun.ToGameScene(keepTutorial: true);

@@ -43,6 +43,7 @@ public class SaveLoadTests
     public void J7_LocalSaveRestoresOnRestart_AndAnotherDevicesSaveResets()
     {
         string data = GameRun.ToGameScene();
+        string firstPrice = moneymanager.Menu1_Nodes[0].price.number;
         moneymanager.AddMoney("123456789");
         moneymanager.AddJam("77");
         moneymanager.BuyMenu1(0, false);
@@ -63,6 +64,7 @@ public class SaveLoadTests
             Engine.Run(10);
             Assert.Equal("0", moneymanager.GetMoney().number);
             Assert.Equal("0", moneymanager.GetJam());
+            Assert.Equal(firstPrice, moneymanager.Menu1_Nodes[0].price.number);
         }
         finally { Environment.SetEnvironmentVariable("GAME_DEVICE_ID", null); }
     }
