@@ -239,6 +239,17 @@ public class ShopBankTreasureTests
     }
 
     [Fact]
+    public void J13_TreasureTabReleasedWhileAMenuIsOpenLeavesThePanelInPlace()
+    {
+        GameRun.ToGameScene();
+        Vector3 place = UI.ability.transform.position;
+        Rect tab = ScreenRateUI.mRect(0f, 492f, 60f, 169f);
+        Player.Press("UI/Button1");
+        Engine.ClickAt(Screen.width * place.x + tab.width / 2, tab.y + tab.height / 2);
+        Assert.Equal(place, UI.ability.transform.position);
+    }
+
+    [Fact]
     public void J28_SkinChoiceSavedAndApplied_AutoTouchBoughtUpgradedRecharged()
     {
         string data = GameRun.ToGameScene();
