@@ -4,7 +4,7 @@ using System.Text;
 using UnityEngine;
 using Xunit;
 
-/// <summary>J2 hot update (issue 10): check.do, download, LZMA, UPK, updatefiles.xml, bundles, then the tables.</summary>
+/// <summary>J2 hot update: check.do, download, LZMA, UPK, updatefiles.xml, bundles, then the tables.</summary>
 public class HotUpdateTests : IDisposable
 {
     // An update package as the game's own tools make it: a base bundle holding a Boss table with a second
@@ -54,7 +54,7 @@ public class HotUpdateTests : IDisposable
         Assert.Equal(offered, File.Exists(Path.Combine(Application.persistentDataPath, "melveria", "tables.ab")));
     }
 
-    // Issue 10.3: an APK upgrade or a missing file id ended the check without raising ResourceUpdateFinished.
+    // An APK upgrade or a missing file id ended the check without raising ResourceUpdateFinished.
     [Theory]
     [InlineData(1, 1)]
     [InlineData(2, 0)]
@@ -65,7 +65,7 @@ public class HotUpdateTests : IDisposable
         Assert.Null(BossTable.GetSingleton().Get(2));
     }
 
-    // Issue 10.4: each chunk needs its own request; after a transfer cut mid-chunk the next passes go on
+    // Each chunk needs its own request; after a transfer cut mid-chunk the next passes go on
     // from where the file stands and the package arrives whole.
     [Fact]
     public void DownloadCutMidChunkResumesAndCompletes()

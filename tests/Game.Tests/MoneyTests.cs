@@ -2,7 +2,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-    // J35 and issue 5: Money keeps up to 20 leading digits in `number` and the digit count in `length`.
+    // J35: Money keeps up to 20 leading digits in `number` and the digit count in `length`.
     public class MoneyTests
     {
         static string Z(int n) { return new string('0', n); }

@@ -3,7 +3,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-/// <summary>J17 minigames, J18 build tower, J19 eggs, J20 boss, and the reward and price faults of issue 9.</summary>
+/// <summary>J17 minigames, J18 build tower, J19 eggs, J20 boss, and their reward and price rules.</summary>
 public class RewardTests
 {
     static T Scene<T>() where T : Component { return Player.Find(typeof(T).Name).GetComponent<T>(); }

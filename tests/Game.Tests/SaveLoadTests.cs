@@ -3,7 +3,7 @@ using System.IO;
 using UnityEngine;
 using Xunit;
 
-/// <summary>J7 local save, J8 server save and load, J27 fingers, J31 logo scene, J33 rank-war counters; the slips of issue 16.</summary>
+/// <summary>J7 local save, J8 server save and load, J27 fingers, J31 logo scene, J33 rank-war counters; a zero MPS reward, the nickname date and the rate flag.</summary>
 public class SaveLoadTests
 {
     static string User { get { return NetworkConstant.GetUserID(); } }

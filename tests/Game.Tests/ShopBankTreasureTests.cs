@@ -109,7 +109,7 @@ public class ShopBankTreasureTests
         Click("100宝石", 0); // type 3: money x2
         Yes();
         Assert.Equal(("10000", "900"), (moneymanager.GetMoney().number, moneymanager.GetJam()));
-        Assert.Equal("5000", GameRun.Diff(RankWarInfoManager.Today_GetMoney, today)); // the gain counted once (issue 5)
+        Assert.Equal("5000", GameRun.Diff(RankWarInfoManager.Today_GetMoney, today)); // the gain counted once
         moneymanager.AddMPS("7");
         Click("100宝石", 1); // type 4: income x2
         Yes();
