@@ -64,11 +64,11 @@ public class EggTable
         {
             EggTemplate tt = new EggTemplate();
             string[]    vs = fileExc.Rows[idx].Split('^');
-            for (int row = 0; row < nColCnt; row++)
+            for (int col = 0; col < nColCnt; col++)
             {
-                string name = fileExc.Columns[row];
-                if (row >= vs.Length) break;
-                string   pValue = (string)vs[row];
+                string name = fileExc.Columns[col];
+                if (col >= vs.Length) break;
+                string   pValue = vs[col];
 
                 if      (name == "Id")          uint.TryParse(pValue, out tt.mTemplateId);
                 else if (name == "time")        uint.TryParse(pValue, out tt.mRefreshTime);

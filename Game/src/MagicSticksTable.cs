@@ -71,11 +71,11 @@ public class MagicSticksTable
             MagicSticksTemplate tt = new MagicSticksTemplate();
             // Rows are split on '^'. Missing trailing cells end the inner loop early.
             string[] vs = fileExc.Rows[idx].Split('^');
-            for (int row = 0; row < nColCnt; row++)
+            for (int col = 0; col < nColCnt; col++)
             {
-                string name = fileExc.Columns[row];
-                if (row >= vs.Length) break;
-                string pValue = (string)vs[row];
+                string name = fileExc.Columns[col];
+                if (col >= vs.Length) break;
+                string pValue = vs[col];
 
                 if (name == "Id")
                     uint.TryParse(pValue, out tt.mTemplateId);

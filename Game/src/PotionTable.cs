@@ -67,11 +67,11 @@ public class PotionTable
             // A row with fewer '^' cells than headers stops early, and the remaining fields keep
             // their defaults.
             string[] vs = fileExc.Rows[idx].Split('^');
-            for (int row = 0; row < nColCnt; row++)
+            for (int col = 0; col < nColCnt; col++)
             {
-                string name = fileExc.Columns[row];
-                if (row >= vs.Length) break;
-                string pValue = (string)vs[row];
+                string name = fileExc.Columns[col];
+                if (col >= vs.Length) break;
+                string pValue = vs[col];
 
                 if (name == "Id")
                     uint.TryParse(pValue, out tt.mTemplateId);

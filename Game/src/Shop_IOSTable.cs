@@ -78,11 +78,11 @@ public class ShopTable_IOS
             // Rows with fewer '^' cells than headers keep default values for the missing trailing
             // columns.
             string[] vs = fileExc.Rows[idx].Split('^');
-            for (int row = 0; row < nColCnt; row++)
+            for (int col = 0; col < nColCnt; col++)
             {
-                string name = fileExc.Columns[row];
-                if (row >= vs.Length) break;
-                string pValue = (string)vs[row];
+                string name = fileExc.Columns[col];
+                if (col >= vs.Length) break;
+                string pValue = vs[col];
 
                 if (name == "Id")
                     uint.TryParse(pValue, out tt.mTemplateId);
