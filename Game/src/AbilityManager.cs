@@ -163,7 +163,7 @@ public partial class AbilityManager : MonoBehaviour
 		des.Key = Encoding.ASCII.GetBytes( "KEY_8CHR" );
 		des.IV = Encoding.ASCII.GetBytes( "IV_8CHAR" );
 
-		if( LoginScene.DataLoadState == 0 )
+		if( LoginScene.DataLoadState == LoginScene.LOADSTATE_LOCAL )
 		{
 			LoadDataFromLocal();
 		}

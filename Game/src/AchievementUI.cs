@@ -904,19 +904,19 @@ public class AchievementUI : MonoBehaviour
 				case 0:
 					// Random.Range with ints excludes the maximum, so tier 0 draws indices 0..17,
 					// tier 1 draws 18..35, and so on.
-					Treasure_index = UnityEngine.Random.Range(18*0, 18*1);
+					Treasure_index = UnityEngine.Random.Range(page_SlotCount*0, page_SlotCount*1);
 					break;
 				
 				case 1:
-					Treasure_index = UnityEngine.Random.Range(18*1, 18*2);
+					Treasure_index = UnityEngine.Random.Range(page_SlotCount*1, page_SlotCount*2);
 					break;
 				
 				case 2:
-					Treasure_index = UnityEngine.Random.Range(18*2, 18*3);
+					Treasure_index = UnityEngine.Random.Range(page_SlotCount*2, page_SlotCount*3);
 					break;
 
 				case 3:
-					Treasure_index = UnityEngine.Random.Range(18*3, 18*4);
+					Treasure_index = UnityEngine.Random.Range(page_SlotCount*3, page_SlotCount*4);
 					break;
 
 			}

@@ -246,7 +246,7 @@ public class BingoManager : MonoBehaviour {
         bingocount = 0;
 
         // The grid side is 5, so cells are indexed as row * 5 + column, from 0 to 24.
-        var aaa = (int)Mathf.Sqrt(25);
+        var aaa = (int)Mathf.Sqrt(MAX_Number);
         bool isFound = true;
         // Each pass of i checks row i and column i, giving 10 possible lines. The two diagonals
         // below add up to 12.

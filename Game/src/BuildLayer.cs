@@ -47,7 +47,7 @@ public class BuildLayer : MonoBehaviour {
 		Instance.SetLevelAll();
 		
 
-		if (LoginScene.DataLoadState == 0) {
+		if (LoginScene.DataLoadState == LoginScene.LOADSTATE_LOCAL) {
 			LoadDataFromLocal ();
 		} else {
 			LoadDataFromServer ();

@@ -161,14 +161,14 @@ public class LogoScene : MonoBehaviour
         // ■■■■■■■■■■■■■■■■■■ LoadDataScene 부분 동작 코드 ■■■■■■■■■■■■■■■■■■
         if (LoadDataScene.activeSelf)
         {
-            if (DataLoadState == 0)
+            if (DataLoadState == LOADSTATE_LOCAL)
             {
                 Data_State_Label.text = "从手机中调取信息后继续进行。";
                 Data_Local_Label[0].transform.parent.GetComponent<GUITexture>().color = Data_Color_Active;
                 Data_Server_Label[0].transform.parent.GetComponent<GUITexture>().color = Data_Color_UnActive;
                 Data_Explain_Label.SetActive(false);
             }
-            else if (DataLoadState == 1)
+            else if (DataLoadState == LOADSTATE_SERVER)
             {
                 Data_State_Label.text = "从服务器中调取信息后继续进行。";
                 Data_Local_Label[0].transform.parent.GetComponent<GUITexture>().color = Data_Color_UnActive;

@@ -994,7 +994,7 @@ public class MinigameManager : MonoBehaviour
 
         GUI.skin.label.fontSize = ScreenRateText.FontSize(22);
         // The wing-gem button shows this game's remaining daily plays out of 50.
-        GUI.Label(ScreenRateUI.mRectInGroup(5f, 165f, 170f, 120f), string.Format("10个翅膀宝石({0}/{1})", PlayInfoManager.GetMinigameCount((int)mState), 50));
+        GUI.Label(ScreenRateUI.mRectInGroup(5f, 165f, 170f, 120f), string.Format("10个翅膀宝石({0}/{1})", PlayInfoManager.GetMinigameCount((int)mState), PlayInfoManager.Minigame_MaxCount));
         GUI.Label(ScreenRateUI.mRectInGroup(185f, 165f, 110f, 60f), "20个宝石");
         GUI.Label(ScreenRateUI.mRectInGroup(345f, 165f, 110f, 60f), "100个宝石");
         GUI.Label(ScreenRateUI.mRectInGroup(475f, 165f, 170f, 60f), string.Format("使用券({0}个)", PlayInfoManager.Minigame_Pass));
@@ -1057,7 +1057,7 @@ public class MinigameManager : MonoBehaviour
                     }
                     else
                     {
-                        UI.SetPopup(string.Format("使用翅膀宝石进行游戏的机会已全部用尽。\n每个游戏当天可以使用{0}次翅膀宝石 , 日期更换后重新运行游戏就会再次充值。", 50));
+                        UI.SetPopup(string.Format("使用翅膀宝石进行游戏的机会已全部用尽。\n每个游戏当天可以使用{0}次翅膀宝石 , 日期更换后重新运行游戏就会再次充值。", PlayInfoManager.Minigame_MaxCount));
                     }
                     break;
 

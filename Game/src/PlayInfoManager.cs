@@ -23,7 +23,7 @@ public class PlayInfoManager : MonoBehaviour
 
 
 	public static string		RulletPoint = "0";					// 룰렛 포인트
-	public static string		RulletPoint_TodayLeftCount = "99";	// 룰렛 포인트 오늘 남은 횟수;
+	public static string		RulletPoint_TodayLeftCount = RulletPoint_MaxCount;	// 룰렛 포인트 오늘 남은 횟수;
 	public static System.DateTime	RulletPointRefreshTime = System.DateTime.MinValue;	// 룰렛 포인트 초기화 시간
 	public const string		RulletPoint_MaxCount = "99";
 	public const uint Minigame_MaxCount = 50;
@@ -61,7 +61,7 @@ public class PlayInfoManager : MonoBehaviour
 		des.Key = Encoding.ASCII.GetBytes("KEY_HERE");   	//这个是密钥
 		des.IV = Encoding.ASCII.GetBytes("IV__HERE");    	//这个是矢量
 
-		if(LoginScene.DataLoadState == 0)	LoadDataFromLocal();
+		if(LoginScene.DataLoadState == LoginScene.LOADSTATE_LOCAL)	LoadDataFromLocal();
 		else								LoadDataFromServer();											//데이터 로드!!!!!!!!
 	}
 	// The bingo board comes back from its save slot; a save without one starts a new board.

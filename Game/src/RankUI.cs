@@ -1143,14 +1143,14 @@ public class RankUI : MonoBehaviour {
 						
 						// teamNo 0 marks team1 as the player's team and 1 marks team2. The
 						// player's name is shown in blue.
-						string team1Name = (string)RankWarTotalInfo["team1Name"] + (RankWarTotalInfo["teamNo"].AsInt == 0 ? "（我队！）" : "（敌队！）");
-						string team2Name = (string)RankWarTotalInfo["team2Name"] + (RankWarTotalInfo["teamNo"].AsInt == 1 ? "（我队！）" : "（敌队！）");
+						string team1Name = (string)RankWarTotalInfo["team1Name"] + (RankWarTotalInfo["teamNo"].AsInt == NetworkConstant.TEAM_1 ? "（我队！）" : "（敌队！）");
+						string team2Name = (string)RankWarTotalInfo["team2Name"] + (RankWarTotalInfo["teamNo"].AsInt == NetworkConstant.TEAM_2 ? "（我队！）" : "（敌队！）");
 						
-						GUI.skin.label.normal.textColor = RankWarTotalInfo["teamNo"].AsInt == 0 ? Color.blue : Color.gray;
+						GUI.skin.label.normal.textColor = RankWarTotalInfo["teamNo"].AsInt == NetworkConstant.TEAM_1 ? Color.blue : Color.gray;
 						GUI.skin.label.fontSize = ScreenRateText.FontSize(30);
 						GUI.skin.label.alignment = TextAnchor.LowerLeft;
 						GUI.Label(ScreenRateUI.mRectInGroup(30, 0, 640 - 40, 112), team1Name);
-						GUI.skin.label.normal.textColor = RankWarTotalInfo["teamNo"].AsInt == 1 ? Color.blue : Color.gray;
+						GUI.skin.label.normal.textColor = RankWarTotalInfo["teamNo"].AsInt == NetworkConstant.TEAM_2 ? Color.blue : Color.gray;
 						GUI.skin.label.fontSize = ScreenRateText.FontSize(30);
 						GUI.skin.label.alignment = TextAnchor.LowerRight;
 						GUI.Label(ScreenRateUI.mRectInGroup(0, 0, 640 - 30, 112), team2Name);
@@ -1681,12 +1681,12 @@ public class RankUI : MonoBehaviour {
         // before the result code is even checked.
         if (RankWarInfoManager.MoneyWarCount != moneyWarCount)
         {
-            PlayInfoManager.RulletPoint_TodayLeftCount = "99";
+            PlayInfoManager.RulletPoint_TodayLeftCount = PlayInfoManager.RulletPoint_MaxCount;
             PlayInfoManager.Minigame1_TodayLeftCount = PlayInfoManager.Minigame2_TodayLeftCount =
 			PlayInfoManager.Minigame3_TodayLeftCount = PlayInfoManager.Minigame4_TodayLeftCount =
-            PlayInfoManager.Minigame5_TodayLeftCount = PlayInfoManager.Minigame6_TodayLeftCount = 50;
+            PlayInfoManager.Minigame5_TodayLeftCount = PlayInfoManager.Minigame6_TodayLeftCount = PlayInfoManager.Minigame_MaxCount;
             PlayInfoManager.Minigame1_BestRewardCount = PlayInfoManager.Minigame2_BestRewardCount =
-            PlayInfoManager.Minigame3_BestRewardCount = PlayInfoManager.Minigame4_BestRewardCount = PlayInfoManager.Minigame6_BestRewardCount = 5;
+            PlayInfoManager.Minigame3_BestRewardCount = PlayInfoManager.Minigame4_BestRewardCount = PlayInfoManager.Minigame6_BestRewardCount = PlayInfoManager.Minigame_MaxBestReward;
             RankWarInfoManager.SetZeroSingle();
             RankWarInfoManager.MoneyWarCount = moneyWarCount;
         }

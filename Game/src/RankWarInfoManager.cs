@@ -95,7 +95,7 @@ public class RankWarInfoManager : MonoBehaviour
 
 	public void LoadDataOnStart()
 	{
-		if (LoginScene.DataLoadState == 0)
+		if (LoginScene.DataLoadState == LoginScene.LOADSTATE_LOCAL)
 		{
 			LoadDataFromLocal();
 		}

@@ -143,7 +143,7 @@ public class charactercontrol : MonoBehaviour
 		SubCharactersInit();
 		SetMainCloneCount();
 		UI.builder.SetLevelAll();
-		LoginScene.DataLoadState = 0;
+		LoginScene.DataLoadState = LoginScene.LOADSTATE_LOCAL;
 	}
 
     void Update()
@@ -369,7 +369,7 @@ public class charactercontrol : MonoBehaviour
 		des.Key = Encoding.ASCII.GetBytes("KEY00000");
 		des.IV = Encoding.ASCII.GetBytes("IV000000");
         
-		if(LoginScene.DataLoadState == 0){
+		if(LoginScene.DataLoadState == LoginScene.LOADSTATE_LOCAL){
 			//-Local
 			LoadDataFromLocal();
 		}else{
@@ -484,7 +484,7 @@ public class charactercontrol : MonoBehaviour
 				if( (!NetworkConstant.isRankWarScene() && SubRodLevels[i] == -1) || (NetworkConstant.isRankWarScene() && SubRodLevelsWar[i] == -1) ){
 					continue;
 				}
-				if(i == 6){
+				if(i == (int)CharacterColor.Yellow){
 					continue;
 				}
 

@@ -46,18 +46,18 @@ public partial class ingameUI : MonoBehaviour {
 
 		refresh_warcount_process = true;
 		if (RankWarInfoManager.MoneyWarCount != _warcount) {
-			PlayInfoManager.RulletPoint_TodayLeftCount = "99";
-			PlayInfoManager.Minigame1_TodayLeftCount = 50;
-			PlayInfoManager.Minigame2_TodayLeftCount = 50;
-			PlayInfoManager.Minigame3_TodayLeftCount = 50;
-			PlayInfoManager.Minigame4_TodayLeftCount = 50;
-			PlayInfoManager.Minigame5_TodayLeftCount = 50;
-			PlayInfoManager.Minigame6_TodayLeftCount = 50;
-			PlayInfoManager.Minigame1_BestRewardCount = 5;
-			PlayInfoManager.Minigame2_BestRewardCount = 5;
-			PlayInfoManager.Minigame3_BestRewardCount = 5;
-			PlayInfoManager.Minigame4_BestRewardCount = 5;
-			PlayInfoManager.Minigame6_BestRewardCount = 5;
+			PlayInfoManager.RulletPoint_TodayLeftCount = PlayInfoManager.RulletPoint_MaxCount;
+			PlayInfoManager.Minigame1_TodayLeftCount = PlayInfoManager.Minigame_MaxCount;
+			PlayInfoManager.Minigame2_TodayLeftCount = PlayInfoManager.Minigame_MaxCount;
+			PlayInfoManager.Minigame3_TodayLeftCount = PlayInfoManager.Minigame_MaxCount;
+			PlayInfoManager.Minigame4_TodayLeftCount = PlayInfoManager.Minigame_MaxCount;
+			PlayInfoManager.Minigame5_TodayLeftCount = PlayInfoManager.Minigame_MaxCount;
+			PlayInfoManager.Minigame6_TodayLeftCount = PlayInfoManager.Minigame_MaxCount;
+			PlayInfoManager.Minigame1_BestRewardCount = PlayInfoManager.Minigame_MaxBestReward;
+			PlayInfoManager.Minigame2_BestRewardCount = PlayInfoManager.Minigame_MaxBestReward;
+			PlayInfoManager.Minigame3_BestRewardCount = PlayInfoManager.Minigame_MaxBestReward;
+			PlayInfoManager.Minigame4_BestRewardCount = PlayInfoManager.Minigame_MaxBestReward;
+			PlayInfoManager.Minigame6_BestRewardCount = PlayInfoManager.Minigame_MaxBestReward;
 			RankWarInfoManager.SetZeroSingle();
 			RankWarInfoManager.MoneyWarCount = _warcount;
 			RankWarInfoManager.isWarCountChanged = true;

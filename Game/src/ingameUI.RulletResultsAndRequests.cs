@@ -741,13 +741,13 @@ public partial class ingameUI : MonoBehaviour
                                     delegate()
                                     {
                                         moneymanager.RulletAdTime = ServerTime;
-                                        moneymanager.RulletAdCount = 3;
+                                        moneymanager.RulletAdCount = moneymanager.RulletAdMaxCount;
                                         this.SetJamUsePopup(delegate
                                         {
                                             moneymanager.RulletAdCount--;
                                             isrullet_on = true;
                                             StartCoroutine("RulletResult");
-                                        }, string.Empty, string.Format("现在可以旋转 {0}次转盘！\n现在要使用吗？", 3), true);
+                                        }, string.Empty, string.Format("现在可以旋转 {0}次转盘！\n现在要使用吗？", moneymanager.RulletAdMaxCount), true);
                                     };
                             }
 

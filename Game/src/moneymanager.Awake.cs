@@ -1364,7 +1364,7 @@ public partial class moneymanager : MonoBehaviour
 		{
 			this.LoadDataForRankWar();
 		}
-		else if (LoginScene.DataLoadState == 0)
+		else if (LoginScene.DataLoadState == LoginScene.LOADSTATE_LOCAL)
 		{
 			this.LoadDataFromFile();
 		}
