@@ -603,7 +603,7 @@ public class AchievementUI : MonoBehaviour
 				return;
 			}
 			
-			ItemTemplate curItemTemplate = ItemTable.GetSingleton().Get((uint)curDropTemplate.mItemId);
+			ItemTemplate curItemTemplate = ItemTable.GetSingleton().Get(curDropTemplate.mItemId);
 			if (curItemTemplate == null)
 			{
 				Debug.LogWarning("Get item template failed templateId:" + curDropTemplate.mItemId.ToString());

@@ -258,7 +258,7 @@ public class HitEggs : MonoBehaviour {
         onBtnCancelPress();
         string rwdMsg = string.Empty;
          DropsTemplate tmp = GlobalObjects.GetSingle().GetDropRandomInWhichRange((uint)currentIndex + 2);
-        ItemTemplate mItemTmp = ItemTable.GetSingleton().Get((uint)tmp.mItemId);
+        ItemTemplate mItemTmp = ItemTable.GetSingleton().Get(tmp.mItemId);
         print("读item表:" + tmp.mCount);
         if (tmp.mCountType == 1) {
             if (tmp.mItemId == 5) {

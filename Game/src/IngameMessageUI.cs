@@ -66,7 +66,7 @@ public class IngameMessageUI : MonoBehaviour
             GUI.skin.label.normal.textColor = Color.white;
             if(MessageImg != null)
             {
-                GUI.DrawTexture(ScreenRateUI.mRect(320 - (img_width/2), ((MessageBox.transform.position.y - 1) * -1136) + 568 - 50 - img_height, (float)(img_width), (float)(img_height)), MessageImg);
+                GUI.DrawTexture(ScreenRateUI.mRect(320 - (img_width/2), ((MessageBox.transform.position.y - 1) * -1136) + 568 - 50 - img_height, img_width, img_height), MessageImg);
             }
             if(MessageBox.transform.position.y >= 2)
             {

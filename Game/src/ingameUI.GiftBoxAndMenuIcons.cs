@@ -718,7 +718,7 @@ public partial class ingameUI : MonoBehaviour {
 		float icon_y = 0;
 		// Rows are 146 units high (730/5). The scroll value is negative when moving down, so the
 		// first visible row is found from minus the scroll, and at most six rows are drawn.
-		int startindex = Mathf.Clamp(-(int)((float)rullet_rod_scroll / (float)(730/5)), 0, int.MaxValue);
+		int startindex = Mathf.Clamp(-(int)(rullet_rod_scroll / (float)(730/5)), 0, int.MaxValue);
 		// Row 0 is the main wand and rows 1 to 7 map to sub character (row - 1). Row 7 shows only
 		// a label and no button.
 		for (int index = startindex, maxindex = charactercontrol.Instance.GetMaxSubCharacter()+1; index < Mathf.Clamp(startindex + 6, 0, maxindex); ++index) 
