@@ -68,12 +68,12 @@ public partial class AbilityManager : MonoBehaviour
 			{
 				FileStream stream		= File.Open( SaveDataPath, FileMode.Open, FileAccess.Read );
 				CryptoStream cStream	= new CryptoStream( stream, des.CreateDecryptor(), CryptoStreamMode.Read);
-				string partyInfoString	= new StreamReader(cStream).ReadToEnd();
+				string abilityDataString	= new StreamReader(cStream).ReadToEnd();
 
 				cStream.Close();
 				stream.Close();
 
-				LoadData(partyInfoString);
+				LoadData(abilityDataString);
 
 			}catch( Exception e ) {
 				Debug.LogException(e);

@@ -63,7 +63,7 @@ public class Bank : MonoBehaviour
     /// Input_Money : 예금 총액 창
     /// </summary>
     public GUIText Input_Money;
-    private Money inputmoney_str;	// 예금 총액
+    private Money inputMoney;	// 예금 총액
     private Money Deposit_Money = new Money( "0" );	// 예금액
 
     /// <summary>
@@ -445,7 +445,7 @@ public class Bank : MonoBehaviour
             BG.texture = BG_Deposit;
             // The amount is read again every frame, so the shown amount always equals all money
             // currently held.
-            inputmoney_str = moneymanager.GetMoney();
+            inputMoney = moneymanager.GetMoney();
 
             // 예금입력화면의 일반 예금 버튼
             if( ToDepositNormalButton.isDown() )
@@ -476,7 +476,7 @@ public class Bank : MonoBehaviour
                 DepositView.SetActive( false );
             }
 
-            Input_Money.text = moneymanager.NumToWon( inputmoney_str );
+            Input_Money.text = moneymanager.NumToWon( inputMoney );
         }
     }
 
@@ -568,7 +568,7 @@ public class Bank : MonoBehaviour
     private void OpenDepositCheck( int _deposit_state )
     {
         // 100원 이상일 때만 가능, 돈이 모자를 수 없다.
-        if( moneymanager.CompareStr( inputmoney_str, "100" ) && moneymanager.GetMoney().CompareMoney( inputmoney_str ) )
+        if( moneymanager.CompareStr( inputMoney, "100" ) && moneymanager.GetMoney().CompareMoney( inputMoney ) )
         {
             DepositCheckView.SetActive( true );
             // All six confirm buttons are hidden first, then only the pair for the chosen kind is
@@ -591,7 +591,7 @@ public class Bank : MonoBehaviour
                     DepositMessageLabel.text = string.Format( "普通存款\n最一般的存款方式.\n\n利息收益: 每{0}分钟 {1}%\n最大收益 : 存款本金\n\n存款金额: {2}\n是否要存款?",
                                                               ( GetInterestMinutse() / AbilityManager.AddInterestTime ).ToString( "0.0" ),
                                                               AbilityManager.AddInterestMoney.ToString( "0.00" ),
-                                                              moneymanager.NumToWon( inputmoney_str ) );
+                                                              moneymanager.NumToWon( inputMoney ) );
                     break;
 
                 // VIP 예금을 선택
@@ -603,7 +603,7 @@ public class Bank : MonoBehaviour
                                                               ( GetInterestMinutse() / AbilityManager.AddInterestTime ).ToString( "0.0" ),
                                                               ( 2 * AbilityManager.AddInterestMoney ).ToString( "0.00" ),
                                                               UI.IsVIPUser ? ( "\n( + VIP " + UI.GetVIP_Level() + " 等级奖励 " + ( UI.GetBankInterestBonus() * AbilityManager.AddInterestMoney ).ToString( "0.00" ) + "% )" ) : string.Empty,
-                                                              moneymanager.NumToWon( inputmoney_str ) );
+                                                              moneymanager.NumToWon( inputMoney ) );
                     break;
 
                 // 도박 예금을 선택
@@ -612,13 +612,13 @@ public class Bank : MonoBehaviour
                     DepositGambleHalfButton.gameObject.SetActive( true );
 
                     DepositMessageLabel.text = string.Format( "股票投资\n人生搏一次!! 收益变动是很大的投资.\n\n!!- 最大损失 : 本金的 20% -!!\n!!- 最大收益 : 本金的 1000倍!! -!!\n!!- 结果马上公布，无法取消 -!!\n\n投资额 : {0}\n需要消耗30个钻石进行股票投资.\n是否要投资?",
-                                                              moneymanager.NumToWon( inputmoney_str ) );
+                                                              moneymanager.NumToWon( inputMoney ) );
                     break;
             }
         }
         else
         {
-            if( !moneymanager.CompareStr( inputmoney_str, "100" ) )
+            if( !moneymanager.CompareStr( inputMoney, "100" ) )
             {
                 UI.SetMessage( "存款最少需要100元以上。", null, true );
             }
@@ -637,7 +637,7 @@ public class Bank : MonoBehaviour
     private IEnumerator RequestDeposit( float Deposit_Interest_Rate, bool _isUseJam, bool _isHalf = false )
     {
         // 50% 예금일 때 적용 금액
-        Deposit_Money = new Money( inputmoney_str );
+        Deposit_Money = new Money( inputMoney );
 
         if( _isHalf )
         {

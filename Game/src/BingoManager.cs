@@ -246,16 +246,16 @@ public class BingoManager : MonoBehaviour {
         bingocount = 0;
 
         // The grid side is 5, so cells are indexed as row * 5 + column, from 0 to 24.
-        var aaa = (int)Mathf.Sqrt(MAX_Number);
+        var side = (int)Mathf.Sqrt(MAX_Number);
         bool isFound = true;
         // Each pass of i checks row i and column i, giving 10 possible lines. The two diagonals
         // below add up to 12.
-        for (int i = 0; i < aaa; i++)
+        for (int i = 0; i < side; i++)
         {
             isFound = true;
-            for(int j = 0; j < aaa; j++)
+            for(int j = 0; j < side; j++)
             {
-                if(Numbers[i * aaa + j] == false)
+                if(Numbers[i * side + j] == false)
                 {
                     isFound = false;
                     break;
@@ -264,9 +264,9 @@ public class BingoManager : MonoBehaviour {
             if (isFound) bingocount++;
 
             isFound = true;
-            for (int j = 0; j < aaa; j++)
+            for (int j = 0; j < side; j++)
             {
-                if (Numbers[j * aaa + i] == false)
+                if (Numbers[j * side + i] == false)
                 {
                     isFound = false;
                     break;
@@ -275,10 +275,10 @@ public class BingoManager : MonoBehaviour {
             if (isFound) bingocount++;
         }
         isFound = true;
-        for (int j = 0; j < aaa; j++)
+        for (int j = 0; j < side; j++)
         {
             // The main diagonal steps by 6: slots 0, 6, 12, 18, 24.
-            if (Numbers[j * (aaa + 1)] == false)
+            if (Numbers[j * (side + 1)] == false)
             {
                 isFound = false;
                 break;
@@ -287,10 +287,10 @@ public class BingoManager : MonoBehaviour {
         if (isFound) bingocount++;
 
         isFound = true;
-        for (int j = 0; j < aaa; j++)
+        for (int j = 0; j < side; j++)
         {
             // The anti-diagonal steps by 4, starting at 4: slots 4, 8, 12, 16, 20.
-            if (Numbers[(j + 1) * (aaa - 1)] == false)
+            if (Numbers[(j + 1) * (side - 1)] == false)
             {
                 isFound = false;
                 break;
@@ -301,9 +301,9 @@ public class BingoManager : MonoBehaviour {
 
     int GetActiveNumberCount()
     {
-        int aa = 0;
-        for (int i = 0; i < MAX_Number; i++) if (Numbers[i]) aa++;
-        return aa;
+        int count = 0;
+        for (int i = 0; i < MAX_Number; i++) if (Numbers[i]) count++;
+        return count;
     }
 
     void UpdateLeftCountLabel()

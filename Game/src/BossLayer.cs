@@ -5,10 +5,10 @@ using UnityEngine.UI;
 public class BossLayer : MonoBehaviour
 {
     private bool BOSSGAMEOVER;
-    private float touchCount = 1.0f;
+    private float bloodRatio = 1.0f;
     public Animator BossAnimator;
     public Animator Anima;
-    private string fighting = string.Empty;
+    private string hitDamageText = string.Empty;
     public bool isShow;
     public Slider Progress;
     public Text Boss_blood;
@@ -28,7 +28,7 @@ public class BossLayer : MonoBehaviour
     Money bloodCount;
 
  
-    Money blood;
+    Money hitDamage;
     Money bloodMax;
 
 
@@ -125,7 +125,7 @@ public class BossLayer : MonoBehaviour
     // Use this for initialization
     void Start()
     {
-        touchCount = 1.0f;
+        bloodRatio = 1.0f;
 
        
 
@@ -240,21 +240,21 @@ public class BossLayer : MonoBehaviour
       
             if (!BOSSGAMEOVER)
             {
-                if (!bloodCount.CompareMoney(blood))
+                if (!bloodCount.CompareMoney(hitDamage))
                 {
                     bloodCount.number = "0";
                     bloodCount.length = 1;
                 }
                 else
                 {
-                    bloodCount.SubMoney(blood);
+                    bloodCount.SubMoney(hitDamage);
                 }
 
                 Boss_blood.text = bloodCount.ToWon().Substring(0, bloodCount.ToWon().Length - 1) + "/" + bloodMax.ToWon().Substring(0, bloodMax.ToWon().Length - 1);
 
-                touchCount = MoneyProportion(bloodMax, bloodCount);
+                bloodRatio = MoneyProportion(bloodMax, bloodCount);
 
-                Progress.value = touchCount * 100;
+                Progress.value = bloodRatio * 100;
 
                 if (bloodCount.length < 10 && int.Parse(bloodCount.number) <= 0)
                 {
@@ -302,7 +302,7 @@ public class BossLayer : MonoBehaviour
                 Effects[num].GetComponent<explosion_effect>().SetMenu(false);
             }
             isShow = true;
-            touchCount = 1.0f;
+            bloodRatio = 1.0f;
 
 
             bloodCount = AddMoney(moneymanager.GetNowMPS(), charactercontrol.Instance.GetTotalMPG());
@@ -315,7 +315,7 @@ public class BossLayer : MonoBehaviour
 
 
 
-            blood = AddMoney(moneymanager.GetNowMPS(), charactercontrol.Instance.GetTotalMPG());
+            hitDamage = AddMoney(moneymanager.GetNowMPS(), charactercontrol.Instance.GetTotalMPG());
 
             bloodMax = new Money(bloodCount.number, bloodCount.length);
 
@@ -549,11 +549,11 @@ public class BossLayer : MonoBehaviour
         PlusMoneyTxts[plusmoney_index].transform.position += Vector3.forward * 10;
         PlusMoneyTxts[plusmoney_index].GetComponent<Text>().color = Color.red;
         PlusMoneyTxts[plusmoney_index].GetComponent<Text>().fontSize = i;
-        fighting = AddMoney(moneymanager.GetNowMPS(), charactercontrol.Instance.GetTotalMPG()).ToWon();
+        hitDamageText = AddMoney(moneymanager.GetNowMPS(), charactercontrol.Instance.GetTotalMPG()).ToWon();
        
-       fighting = fighting.Substring(0, fighting.Length - 1);
+       hitDamageText = hitDamageText.Substring(0, hitDamageText.Length - 1);
 
-        PlusMoneyTxts[plusmoney_index].GetComponent<Text>().text = "-" + fighting;
+        PlusMoneyTxts[plusmoney_index].GetComponent<Text>().text = "-" + hitDamageText;
         PlusMoneyTxts[plusmoney_index].SetActive(true);
         plusmoney_index += 1;
         if (plusmoney_index >= PlusMoneyTxts.Length)

@@ -168,9 +168,9 @@ public class HitEggs : MonoBehaviour {
             EggTemplate egtemp = EggTable.GetSingleton().Get((uint)currentIndex+1);
             int count =  (int)egtemp.mRefreshTime;
             mNowTime = getLocalTime().ToString();
-            int k1 = int.Parse(saveTime) + count*3600 - int.Parse(mNowTime);
+            int secondsLeft = int.Parse(saveTime) + count*3600 - int.Parse(mNowTime);
             print(saveTime);
-            messageTips.ShowTipsOne("你好厉害哦,蛋蛋全碎了\n距离下次刷新还有" + secondsToTime(k1),messageShow);
+            messageTips.ShowTipsOne("你好厉害哦,蛋蛋全碎了\n距离下次刷新还有" + secondsToTime(secondsLeft),messageShow);
             return;
         }
         if (tmp[clickIndex].Equals("break")) {

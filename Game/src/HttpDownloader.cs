@@ -75,18 +75,18 @@ public class HttpDownloader : Downloader
             return;
         }
 
-        long max = this.CurrentSize;
-        if (max < 0)
+        long from = this.CurrentSize;
+        if (from < 0)
         {
-            max = 0;
+            from = 0;
         }
 
-        long min = this.CurrentSize + this.Step - 1;
-        if (min >= this.TotalSize && this.TotalSize > 0)
+        long to = this.CurrentSize + this.Step - 1;
+        if (to >= this.TotalSize && this.TotalSize > 0)
         {
-            min = this.TotalSize - 1;
+            to = this.TotalSize - 1;
         }
-        this.Download(max, min);
+        this.Download(from, to);
     }
 
     /// <summary>

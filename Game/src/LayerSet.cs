@@ -222,10 +222,10 @@ public class LayerSet : MonoBehaviour {
 
         if (data["goodsCode"].Equals("item002"))
         {
-            int code = int.Parse(data["num"].ToString());
-            moneymanager.AddMoney(code.ToString());
+            int goldNum = int.Parse(data["num"].ToString());
+            moneymanager.AddMoney(goldNum.ToString());
             _templateId = 7;       //金币图片
-            _countNum = (uint)code;
+            _countNum = (uint)goldNum;
         }
 
         if (data["goodsCode"].Equals("item003"))//CK糖果
@@ -335,10 +335,10 @@ public class LayerSet : MonoBehaviour {
             return strVal.Insert(0, "1").ToCharArray();
         }
         char val = _str[_index];
-        ushort id = (ushort)(val + 1);
-        val = (char)id;     //首先+1
+        ushort nextCode = (ushort)(val + 1);
+        val = (char)nextCode;     //首先+1
         // 57 is '9', so any higher value means the digit overflowed.
-        if(id > 57)     //nums is '0' - '9'
+        if(nextCode > 57)     //nums is '0' - '9'
         {
             _str[_index] = '0';
             return AddNumPass(_str, _index = _index - 1);   //本位值已经是9再+1为10此位设为0并递归调用前一位加1

@@ -129,8 +129,8 @@ public class LogoScene : MonoBehaviour
             SimpleJSON.JSONNode N = SimpleJSON.JSONNode.Parse(w.text);
             if (w.text != "null" && N[NetworkConstant.KEY_RESULT_CODE].AsInt == NetworkConstant.VALUE_RESULT_CODE_SUCCESS)
             {
-                bool _is_agreement = PlayerPrefs.GetInt("AgreementKey") == 0 ? true : false;
-                if (_is_agreement == false)//이전에 동의했다면 이벤트 스킵.
+                bool _needs_agreement = PlayerPrefs.GetInt("AgreementKey") == 0 ? true : false;
+                if (_needs_agreement == false)//이전에 동의했다면 이벤트 스킵.
                 {
                     total_agreement = true;
                     show_agreement = false;
@@ -528,8 +528,8 @@ public class LogoScene : MonoBehaviour
 
     void LoadData(string loaddata, bool _isLocal)
     {
-        string moneyNumber, eachMoneyNumber, secondMoneyNumber, bankMoneyNumber, jamNumber, x;
-        moneyNumber = eachMoneyNumber = secondMoneyNumber = bankMoneyNumber = jamNumber = x = string.Empty;
+        string moneyNumber, eachMoneyNumber, secondMoneyNumber, bankMoneyNumber, jamNumber;
+        moneyNumber = eachMoneyNumber = secondMoneyNumber = bankMoneyNumber = jamNumber = string.Empty;
         int i = 0;
         string tempsum = string.Empty;
         bool valueon = false;
@@ -687,16 +687,16 @@ public class LogoScene : MonoBehaviour
                     i++;
                     break;
                 }
-                x += loaddata[i];
+                jamNumber += loaddata[i];
                 i++;
             }
         }
         else
-            x = "0";
+            jamNumber = "0";
 
-        if (x == string.Empty)
+        if (jamNumber == string.Empty)
         {
-            x = "0";
+            jamNumber = "0";
         }
 
         if (_isLocal)
@@ -705,8 +705,8 @@ public class LogoScene : MonoBehaviour
             Data_Local_Label[1].text = "每秒增加金额：" + moneymanager.NumToWon(secondMoneyNumber);//Secondmoney
             Data_Local_Label[2].text = "每点击一次增加金额：" + moneymanager.NumToWon(eachMoneyNumber);//Eachmoney
             Data_Local_Label[3].text = "银行存款金额：" + moneymanager.NumToWon(bankMoneyNumber);//bankmoney
-            Data_Local_Label[4].text = "宝石：" + x + "个";
-            Local_Jam = x;
+            Data_Local_Label[4].text = "宝石：" + jamNumber + "个";
+            Local_Jam = jamNumber;
 
             // 数据加载后，在这里记录保存日期.
             DESCryptoServiceProvider loaddes = new DESCryptoServiceProvider();
@@ -743,8 +743,8 @@ public class LogoScene : MonoBehaviour
             Data_Server_Label[1].text = "每秒增加金额：" + moneymanager.NumToWon(secondMoneyNumber);//Secondmoney
             Data_Server_Label[2].text = "每点击一次增加金额：" + moneymanager.NumToWon(eachMoneyNumber);//Eachmoney
             Data_Server_Label[3].text = "银行存款金额：" + moneymanager.NumToWon(bankMoneyNumber);//bankmoney
-            Data_Server_Label[4].text = "宝石：" + x + "个";
-            Server_Jam = x;
+            Data_Server_Label[4].text = "宝石：" + jamNumber + "个";
+            Server_Jam = jamNumber;
 
             // 数据加载后，在这里记录保存日期.
             string save_Info_server = GameManager.ServerSaveData.Split('#')[3];

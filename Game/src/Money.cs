@@ -71,34 +71,34 @@ public class Money
 		string first_str = number;
 		string second_str = _money.number;
 		int calc_length = Mathf.Max(length, _money.length);
-		int calc2 = Mathf.Abs(first_str.Length - second_str.Length);
+		int digitDiff = Mathf.Abs(first_str.Length - second_str.Length);
 		
 		if (length > _money.length)
 		{
-			second_str = second_str.Substring(0, second_str.Length + calc2 - (length - _money.length));
+			second_str = second_str.Substring(0, second_str.Length + digitDiff - (length - _money.length));
 		}
 		else if (length < _money.length)
 		{
-			first_str = first_str.Substring(0, first_str.Length + calc2 - (_money.length - length));
+			first_str = first_str.Substring(0, first_str.Length + digitDiff - (_money.length - length));
 		}
 		//산출
 		string str = moneymanager.AddNumString(first_str, second_str);
-        int b = calc_length;
+        int newLength = calc_length;
         if (first_str.Length <= 19 && second_str.Length <= 19 && str.Length == 20)
 		{
-			b = 20;
+			newLength = 20;
 		}
 		else if (str.Length > 20)
 		{
-			b += str.Length - 20;
+			newLength += str.Length - 20;
 			str = str.Substring(0, 20);
 		}
 		else if (str.Length < 20)
 		{
-			b = str.Length;
+			newLength = str.Length;
 		}
 
-        number = str; length = b;
+        number = str; length = newLength;
     }
 
     //돈을 뺀다
@@ -122,13 +122,13 @@ public class Money
 			return;
 		}
 
-		int b = calc_length;
+		int newLength = calc_length;
 
-		if (str.Length < first_str.Length) b = calc_length - (first_str.Length - str.Length);
+		if (str.Length < first_str.Length) newLength = calc_length - (first_str.Length - str.Length);
 
-		for(; str.Length < Mathf.Min(b, 20); str += "0") ;
+		for(; str.Length < Mathf.Min(newLength, 20); str += "0") ;
 
-        number = str; length = b;
+        number = str; length = newLength;
     }
 
     //돈을 곱한다
@@ -141,14 +141,14 @@ public class Money
 			return;
 		}
 		string str = moneymanager.MulNumString(number, _val);
-        int b = length + (str.Length - number.Length);
+        int newLength = length + (str.Length - number.Length);
 
         //산출
         str = str.Substring(0, Mathf.Clamp(str.Length, 0, 20));
-		if (str != "0") for(; str.Length < Mathf.Min(b, 20); str += "0") ;
+		if (str != "0") for(; str.Length < Mathf.Min(newLength, 20); str += "0") ;
 
 
-        number = str; length = b;
+        number = str; length = newLength;
     }
 
     //돈을 곱한다

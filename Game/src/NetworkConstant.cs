@@ -99,7 +99,7 @@ public class NetworkConstant
     public static string Descrypt(string toDecrypt)
     {
         byte[] keyArray = System.Text.Encoding.UTF8.GetBytes(TOUCHTOUCH_AES_KEY);
-        byte[] toEncryptArray = System.Convert.FromBase64String(toDecrypt);
+        byte[] toDecryptArray = System.Convert.FromBase64String(toDecrypt);
 
         RijndaelManaged rDel = new RijndaelManaged();
         rDel.Key = keyArray;
@@ -107,7 +107,7 @@ public class NetworkConstant
         rDel.Padding = PaddingMode.PKCS7;
 
         ICryptoTransform cTransform = rDel.CreateDecryptor();
-        byte[] resultArray = cTransform.TransformFinalBlock(toEncryptArray, 0, toEncryptArray.Length);
+        byte[] resultArray = cTransform.TransformFinalBlock(toDecryptArray, 0, toDecryptArray.Length);
 
         return System.Text.Encoding.UTF8.GetString(resultArray);
     }

@@ -51,8 +51,8 @@ public class RankLayer : MonoBehaviour
 	//加载服务器头像
 	IEnumerator getTexture2d(GameObject image, string url) {
 		//图片是头像本地路径
-		int falg = url.IndexOf("TYPE");
-		if(falg>=0){
+		int typeIndex = url.IndexOf("TYPE");
+		if(typeIndex>=0){
 			url = url.Remove(0,4);
 			Debug.Log("headImage==11="+url);
 			image.transform.GetComponent<Image>().sprite = ResourceManager.GetSingleton().CreateResource<Sprite>("UI/userhead/"+url, false);
@@ -297,8 +297,8 @@ public class RankLayer : MonoBehaviour
 			shareCount ++;
 			 if(PlayerPrefs.GetInt ("shareTime").ToString().Length != 0) {
 				//判断 时间是不是在24小时以上
-				int isOverTimeInterval = getLocalTime () - PlayerPrefs.GetInt ("shareTime");
-				if (isOverTimeInterval > 86400) {
+				int elapsedSeconds = getLocalTime () - PlayerPrefs.GetInt ("shareTime");
+				if (elapsedSeconds > 86400) {
 					//若在时间内，则分享获取钻石
 					moneymanager.AddJam ("5");
 					PlayerPrefs.SetInt ("shareTime", getLocalTime ());
@@ -311,8 +311,8 @@ public class RankLayer : MonoBehaviour
 			}
 			PlayerPrefs.SetInt ("shareCount", shareCount);
 		} else {
-			int isOverTimeInterval = getLocalTime () - PlayerPrefs.GetInt ("shareTime");
-			if (isOverTimeInterval > 86400) {
+			int elapsedSeconds = getLocalTime () - PlayerPrefs.GetInt ("shareTime");
+			if (elapsedSeconds > 86400) {
 				PlayerPrefs.SetInt ("shareTime", getLocalTime ());
 			}
 		}

@@ -272,7 +272,7 @@ public partial class ResourceManager : MonoBehaviour
                         Directory.CreateDirectory(mUnPackageFilePath);
                     }
 
-                    UpkUnPack(mDeCompressPackageFileName, mUnPackageFilePath, SetDownloadProgressCallBack);
+                    UpkUnPack(mDeCompressPackageFileName, mUnPackageFilePath, SetUnPackageProgressCallBack);
 
                     mCheckResourceState = ResourceManager.CheckResourceStateEnum.WaitForUnPackageFile;
                 }
@@ -798,7 +798,7 @@ public partial class ResourceManager : MonoBehaviour
         YZL.Compress.LZMA.LZMAFile.DeCompressAsync(inPath, outPath, progressCallBack);
     }
 
-    void SetDownloadProgressCallBack(long all, long now)
+    void SetUnPackageProgressCallBack(long all, long now)
     {
         double progressNow = (double)now / (double)all;
         mUnPackageProgress = (float)progressNow;

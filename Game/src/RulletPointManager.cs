@@ -16,8 +16,8 @@ public class RulletPointManager : MonoBehaviour
     {
         if (PointObjRoot[0].activeSelf && Input.touchCount >= 2)
         {
-            bool flag = false;
-            bool flag2 = false;
+            bool hitPoint0 = false;
+            bool hitPoint1 = false;
             for (int i = 0; i < Input.touchCount; i++)
             {
                 Touch touch = Input.GetTouch(i);
@@ -26,17 +26,17 @@ public class RulletPointManager : MonoBehaviour
                 {
                     if (hitInfo.transform == PointObjRoot[0].transform.GetChild(0).transform)
                     {
-                        flag = true;
+                        hitPoint0 = true;
                     }
 
                     if (hitInfo.transform == PointObjRoot[1].transform.GetChild(0).transform)
                     {
-                        flag2 = true;
+                        hitPoint1 = true;
                     }
                 }
             }
 
-            if (flag && flag2)
+            if (hitPoint0 && hitPoint1)
             {
                 PlusTextRoot[0].transform.localPosition = PointObjRoot[0].transform.localPosition;
                 PlusTextRoot[0].SetActive(true);

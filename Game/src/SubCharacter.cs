@@ -38,11 +38,11 @@ public class SubCharacter : MonoBehaviour
 		MPG = moneymanager.MulNumString(moneymanager.Menu2_Nodes[_rod_level / 3].state, (_rod_level % 3 == 2) ? 5 : (_rod_level % 3 + 1));
 		int item2ImgIndex = moneymanager.GetItem2ImgIndex(_rod_level / 3);
 		Rod.sprite = ResourceManager.GetSingleton().CreateResource<Sprite>("Character/Rod/item_2_" + (item2ImgIndex + 1) + "_0", false);
-		int num = _rod_level / 3;
-		if (num >= 80)
+		int rodIndex = _rod_level / 3;
+		if (rodIndex >= 80)
 		{
 			Rod_Extra.gameObject.SetActive(true);
-			Rod_Extra.sprite = ResourceManager.GetSingleton().CreateResource<Sprite>("Character/Rod/item_2_EX" + ((num >= 561) ? "7" : ((num >= 481) ? "6" : ((num >= 401) ? "5" : ((num >= 321) ? "4" : ((num >= 241) ? "3" : ((num >= 161) ? "2" : string.Empty)))))), false);
+			Rod_Extra.sprite = ResourceManager.GetSingleton().CreateResource<Sprite>("Character/Rod/item_2_EX" + ((rodIndex >= 561) ? "7" : ((rodIndex >= 481) ? "6" : ((rodIndex >= 401) ? "5" : ((rodIndex >= 321) ? "4" : ((rodIndex >= 241) ? "3" : ((rodIndex >= 161) ? "2" : string.Empty)))))), false);
 		}
 		else
 		{

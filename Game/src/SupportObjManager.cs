@@ -96,8 +96,8 @@ public class SupportObjManager : MonoBehaviour
         {
             objmove_timer += Time.deltaTime;		//提升定时器，当到达定时器到达了定值
 			
-			float zzz = moneyapear.isShow ? Mathf.Clamp(clicktime / ObjList.Count / AbilityManager.AddSupportSpeed, 0.1f, clicktime) : 5f;
-            if (objmove_timer > zzz)
+			float moveInterval = moneyapear.isShow ? Mathf.Clamp(clicktime / ObjList.Count / AbilityManager.AddSupportSpeed, 0.1f, clicktime) : 5f;
+            if (objmove_timer > moveInterval)
             {
 
                 objmove_timer = 0;
@@ -108,8 +108,8 @@ public class SupportObjManager : MonoBehaviour
 
 		for (int iii = ObjList.Count - 1; iii >= 0; iii--)		//如果得到手指的时间的时间，大于当前的时间，则，手指从表中删除
         {
-			SupportObj ii = (SupportObj)ObjList[iii];
-			if(DateTime.Compare(DateTime.Now, GetObjAlivetime(ii.AliveTime)) > 0)
+			SupportObj supportObj = (SupportObj)ObjList[iii];
+			if(DateTime.Compare(DateTime.Now, GetObjAlivetime(supportObj.AliveTime)) > 0)
 			{
                 ObjList.RemoveAt(iii);
 			}

@@ -353,8 +353,8 @@ public partial class ingameUI : MonoBehaviour {
 				// 5.
 				int lasttime = charactercontrol.ItemReceive_EndTime - newtime;
 				string strminute = string.Empty + lasttime/60;
-				string strsound = string.Empty + lasttime%60;
-				SetPopup(string.Format("还需要等待 {0}分 {1}秒!\n不要催我哦!", strminute, strsound) );
+				string strsecond = string.Empty + lasttime%60;
+				SetPopup(string.Format("还需要等待 {0}分 {1}秒!\n不要催我哦!", strminute, strsecond) );
 			}
 		}
 	}
@@ -731,30 +731,30 @@ public partial class ingameUI : MonoBehaviour {
 			GUI.skin.label.alignment = TextAnchor.MiddleLeft;
 			GUI.skin.label.fontSize = ScreenRateText.FontSize(18);
 			
-			string cint = "{0}\n每点击一次增加金额 : {1}";
+			string labelText = "{0}\n每点击一次增加金额 : {1}";
 			
 			if(index == 0)
 			{
-				cint = string.Format(cint, moneymanager.Menu2_Nodes[moneymanager.GetMaxItem2()].name, moneymanager.NumToMoneyWon( moneymanager.GetMPG() ));
+				labelText = string.Format(labelText, moneymanager.Menu2_Nodes[moneymanager.GetMaxItem2()].name, moneymanager.NumToMoneyWon( moneymanager.GetMPG() ));
 			} else if(index == 7)
 			{
-				cint = "可爱的金鸡";
+				labelText = "可爱的金鸡";
 			} else
 			{
 				if(charactercontrol.Instance.GetSubRodLevel(index-1) == -1)
 				{
-					cint = "人物未开放";
+					labelText = "人物未开放";
 				} else
 				{
 					// Every three sub wand levels move up one Menu2 item, and the step within it
 					// multiplies by 1, 2 or 5. For example, level 7 uses item 2, step 1, times 2.
 					int menuindex = charactercontrol.Instance.GetSubRodLevel(index-1)/3;
 					moneymanager.Price_Node item2 = moneymanager.Menu2_Nodes[menuindex];
-					cint = string.Format(cint, item2.name, moneymanager.NumToMoneyWon(moneymanager.MulNumString(item2.state, (float)((charactercontrol.Instance.GetSubRodLevel(index-1)%3==2)?5:charactercontrol.Instance.GetSubRodLevel(index-1)%3+1))));
+					labelText = string.Format(labelText, item2.name, moneymanager.NumToMoneyWon(moneymanager.MulNumString(item2.state, (float)((charactercontrol.Instance.GetSubRodLevel(index-1)%3==2)?5:charactercontrol.Instance.GetSubRodLevel(index-1)%3+1))));
 				}
 			}
 			
-			GUI.Label(ScreenRateUI.mRectInGroup(150, icon_y, 230, 730/5), cint);
+			GUI.Label(ScreenRateUI.mRectInGroup(150, icon_y, 230, 730/5), labelText);
 			
 			GUI.skin.button.normal.background = Buy_Money_Button_Img[0];
 			GUI.skin.button.hover.background = Buy_Money_Button_Img[0];

@@ -417,50 +417,50 @@ public partial class ingameUI : MonoBehaviour
 
         float rulletrate = UnityEngine.Random.Range(0f, 100f);
         float target_rangle = 0;
-        // GetJam holds either a reward keyword or a gem count; any value that is not a keyword
+        // reward holds either a reward keyword or a gem count; any value that is not a keyword
         // falls through to AddJam as a number.
-        string GetJam = "";
+        string reward = "";
 
         RulletStartSound.Play();
 
         if (rulletrate < 10)
         {
-            GetJam = "复制";
+            reward = "复制";
             target_rangle += 337.5f;
         }
         else if (rulletrate >= 10 && rulletrate < 20)
         {
-            GetJam = "复制";
+            reward = "复制";
             target_rangle += 157.5f;
         }
         else if (rulletrate >= 20 && rulletrate < 30)
         {
-            GetJam = "小";
+            reward = "小";
             target_rangle += 67.5f;
         }
         else if (rulletrate >= 30 && rulletrate < 40)
         {
-            GetJam = "小";
+            reward = "小";
             target_rangle += 247.5f;
         }
         else if (rulletrate >= 40 && rulletrate < 55)
         {
-            GetJam = "10";
+            reward = "10";
             target_rangle += 22.5f;
         }
         else if (rulletrate >= 55 && rulletrate < 70)
         {
-            GetJam = "10";
+            reward = "10";
             target_rangle += 202.5f;
         }
         else if (rulletrate >= 70 && rulletrate < 85)
         {
-            GetJam = "升级";
+            reward = "升级";
             target_rangle += 112.5f;
         }
         else if (rulletrate >= 85)
         {
-            GetJam = "升级";
+            reward = "升级";
             target_rangle += 292.5f;
         }
 
@@ -480,7 +480,7 @@ public partial class ingameUI : MonoBehaviour
 
         // If the main clone and every present sub-character, except index 6, are at clone level
         // 100, the building expansion is given instead.
-        if (GetJam == "复制")
+        if (reward == "复制")
         {
             bool isMax = true;
             if (charactercontrol.MainCloneLevel < 100)
@@ -524,13 +524,13 @@ public partial class ingameUI : MonoBehaviour
                 isVIPRullet_CharAddClone = true;
             }
         }
-        else if (GetJam == "小")
+        else if (reward == "小")
         {
             PlayInfoManager.Minigame_Pass = moneymanager.AddNumString(PlayInfoManager.Minigame_Pass, "5");
 
             SetMessage("抽中小游戏使用券\n5张！", GetMenu3Icon(7));
         }
-        else if (GetJam == "升级")
+        else if (reward == "升级")
         {
             bool isLimit = true;
 
@@ -563,8 +563,8 @@ public partial class ingameUI : MonoBehaviour
         }
         else
         {
-            moneymanager.AddJam(GetJam);
-            SetMessage(string.Format("抽中宝石 {0}个", GetJam), GetMenu3Icon(6));
+            moneymanager.AddJam(reward);
+            SetMessage(string.Format("抽中宝石 {0}个", reward), GetMenu3Icon(6));
         }
         // The play date is stamped with the stored check date rather than the current time, and
         // saved immediately so the free spin cannot be claimed again after a restart.

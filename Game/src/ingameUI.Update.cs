@@ -402,9 +402,9 @@ public partial class ingameUI : MonoBehaviour {
 	/// </summary>
 	public void NetWorkToBoss(string data){
 
-		Hashtable hash_ip_info = (Hashtable)MiniJSON.jsonDecode(data);
+		Hashtable bossReply = (Hashtable)MiniJSON.jsonDecode(data);
 		Debug.Log("网络返回判断是否开启");
-		if(string.Equals(hash_ip_info["Boss_Switch"].ToString(),"1")){
+		if(string.Equals(bossReply["Boss_Switch"].ToString(),"1")){
 			int time_now_stamp = moneymanager.get_time_stamp(DateTime.Now);	
 			PlayerPrefs.SetInt(moneymanager.LastBossTime,time_now_stamp+moneymanager.BossButtonTime);
 			boss.SetMenu(true);
