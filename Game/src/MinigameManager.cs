@@ -26,7 +26,7 @@ public class MinigameManager : MonoBehaviour
     /// Stake choice: -1 none, 1 = 10 wing gems, 2 = 20 gems, 4 = 100 gems, 3 = pass. The buttons
     /// run left to right in the order 1, 2, 4, 3, and every reward table is keyed by these values.
     /// </summary>
-    private int GameState = -1;
+    private int StakeChoice = -1;
     /// <summary>
     /// Meaning differs per game: remaining tries in Updown, Count and BaseBall, placed floors in
     /// Build, and hits in Candle.
@@ -169,7 +169,7 @@ public class MinigameManager : MonoBehaviour
     public void SetMenuOff()
     {
         mState = MinigameState.None;
-        GameState = -1;
+        StakeChoice = -1;
     }
 
     /// <summary>
@@ -936,9 +936,9 @@ public class MinigameManager : MonoBehaviour
         {
             if (isMinigameProcess == false)
             {
-                if (GameState != 1)
+                if (StakeChoice != 1)
                 {
-                    GameState = 1;
+                    StakeChoice = 1;
                     SetRewardInfoLabel();
                 }
                 Sound_Button.Play();
@@ -953,9 +953,9 @@ public class MinigameManager : MonoBehaviour
         {
             if (isMinigameProcess == false)
             {
-                if (GameState != 2)
+                if (StakeChoice != 2)
                 {
-                    GameState = 2;
+                    StakeChoice = 2;
                     SetRewardInfoLabel();
                 }
                 Sound_Button.Play();
@@ -966,9 +966,9 @@ public class MinigameManager : MonoBehaviour
         {
             if (isMinigameProcess == false)
             {
-                if (GameState != 4)
+                if (StakeChoice != 4)
                 {
-                    GameState = 4;
+                    StakeChoice = 4;
                     SetRewardInfoLabel();
                 }
                 Sound_Button.Play();
@@ -983,9 +983,9 @@ public class MinigameManager : MonoBehaviour
         {
             if (isMinigameProcess == false)
             {
-                if (GameState != 3)
+                if (StakeChoice != 3)
                 {
-                    GameState = 3;
+                    StakeChoice = 3;
                     SetRewardInfoLabel();
                 }
                 Sound_Button.Play();
@@ -998,7 +998,7 @@ public class MinigameManager : MonoBehaviour
         GUI.Label(ScreenRateUI.mRectInGroup(185f, 165f, 110f, 60f), "20个宝石");
         GUI.Label(ScreenRateUI.mRectInGroup(345f, 165f, 110f, 60f), "100个宝石");
         GUI.Label(ScreenRateUI.mRectInGroup(475f, 165f, 170f, 60f), string.Format("使用券({0}个)", PlayInfoManager.Minigame_Pass));
-        switch (GameState)
+        switch (StakeChoice)
         {
             case 1:
                 GUI.DrawTexture(ScreenRateUI.mRectInGroup(47f, 70f, 66f, 47f), Start_Button_Check);
@@ -1028,7 +1028,7 @@ public class MinigameManager : MonoBehaviour
 
         if (isMinigameProcess == false)
         {
-            switch (GameState)
+            switch (StakeChoice)
             {
                 case 1:
                     // 翅膀宝石 10개
@@ -1196,7 +1196,7 @@ public class MinigameManager : MonoBehaviour
     /// </summary>
     private int GetGameRewardRate_Type1(int _val)
     {
-        switch (GameState)
+        switch (StakeChoice)
         {
             case 1:
                 if (_val == 7) return 100;
@@ -1247,7 +1247,7 @@ public class MinigameManager : MonoBehaviour
     /// </summary>
     private int GetGameRewardRate_Type2(int _val)
     {
-        switch (GameState)
+        switch (StakeChoice)
         {
             case 1:
                 if (_val == 10) return 20;
@@ -2103,7 +2103,7 @@ public class MinigameManager : MonoBehaviour
         {
             case 0:
             case 1:
-                switch (GameState)
+                switch (StakeChoice)
                 {
                     case 1:
                         if (_val == 0) return 2;
@@ -2135,7 +2135,7 @@ public class MinigameManager : MonoBehaviour
                 }
                 break;
             case 2:
-                switch (GameState)
+                switch (StakeChoice)
                 {
                     case 1:
                         if (_val == 0) return 1;
@@ -2167,7 +2167,7 @@ public class MinigameManager : MonoBehaviour
                 }
                 break;
             case 3:
-                switch (GameState)
+                switch (StakeChoice)
                 {
                     case 1:
                         if (_val == 0) return 1;
