@@ -545,10 +545,9 @@ public class BossLayer : MonoBehaviour
     {
         Debug.Log("_CharacterPos.x===" + _CharacterPos.x);
         PlusMoneyTxts[plusmoney_index].transform.localPosition = Camera.main.WorldToViewportPoint(new Vector3(0, 0, 0) + Vector3.up * UnityEngine.Random.Range(-200f, 200f) + Vector3.right * UnityEngine.Random.Range(-200f, 200f));
-        int i = 30;
         PlusMoneyTxts[plusmoney_index].transform.position += Vector3.forward * 10;
         PlusMoneyTxts[plusmoney_index].GetComponent<Text>().color = Color.red;
-        PlusMoneyTxts[plusmoney_index].GetComponent<Text>().fontSize = i;
+        PlusMoneyTxts[plusmoney_index].GetComponent<Text>().fontSize = 30;
         hitDamageText = AddMoney(moneymanager.GetNowMPS(), charactercontrol.Instance.GetTotalMPG()).ToWon();
        
        hitDamageText = hitDamageText.Substring(0, hitDamageText.Length - 1);

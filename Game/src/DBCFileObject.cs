@@ -16,11 +16,7 @@ public class DBCFileObject : ScriptableObject
     {
         get
         {
-            System.IO.MemoryStream memoryStream = new System.IO.MemoryStream(Content);
-
-            System.IO.BinaryReader binaryReader = new System.IO.BinaryReader(memoryStream);
-
-            return binaryReader;
+            return new System.IO.BinaryReader(new System.IO.MemoryStream(Content));
         }
     }
 

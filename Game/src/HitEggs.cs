@@ -82,10 +82,7 @@ public class HitEggs : MonoBehaviour {
 
         System.DateTime currentTime = System.DateTime.Now;
 
-        int second = (int)(currentTime - dt_1970).TotalSeconds;
-
-
-        return second;
+        return (int)(currentTime - dt_1970).TotalSeconds;
     }
 
     /// <summary>  

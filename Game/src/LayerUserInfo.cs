@@ -83,8 +83,7 @@ public class LayerUserInfo : MonoBehaviour {
 	public string timetostring(uint time){
 		// Whole hours only, rounded down, e.g. 7199 seconds shows as "1小时".
 		var val = time / 3600;
-		var valtimes = val+"小时";
-		return valtimes;
+		return val+"小时";
 	}
 	public void updataUserInfo(){
 		uerName.text = GameSwitch.UserName;
@@ -115,9 +114,7 @@ public class LayerUserInfo : MonoBehaviour {
 		// Seconds since 1970-01-01 measured against local time, so the value depends on the device
 		// time zone.
 		DateTime oldTime = TimeZone.CurrentTimeZone.ToLocalTime(new DateTime(1970,1,1,0,0,0,0));
-		DateTime dt2Now = DateTime.Now;
-		int time =(int)(dt2Now - oldTime).TotalSeconds;
-		return time;
+		return (int)(DateTime.Now - oldTime).TotalSeconds;
 	}
 
 	public static void tipSure(){

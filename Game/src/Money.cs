@@ -308,7 +308,6 @@ public class Money
 
         if (length <= 4) return moneymanager.NumToMoney(number) + unit;
 
-        string str = number.Substring(0, calc_length);
-        return moneymanager.NumToMoney(str) + unit;
+        return moneymanager.NumToMoney(number.Substring(0, calc_length)) + unit;
     }
 }

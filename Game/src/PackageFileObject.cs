@@ -12,11 +12,7 @@ public class PackageFileObject : ScriptableObject
     {
         get
         {
-            MemoryStream memoryStream = new MemoryStream(Content);
-
-            BinaryReader binaryReader = new BinaryReader(memoryStream);
-
-            return binaryReader;
+            return new BinaryReader(new MemoryStream(Content));
         }
     }
 }

@@ -167,8 +167,7 @@ public class PlayInfoManager : MonoBehaviour
 
 		//한번 더 쪼개서....
 		string[] _data_ = GameManager.ServerSaveData.Split('#');
-		string	str		= _data_[3];
-		LoadData(str);
+		LoadData(_data_[3]);
 	}
 
 

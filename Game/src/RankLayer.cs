@@ -270,8 +270,7 @@ public class RankLayer : MonoBehaviour
 		System.DateTime time = System.TimeZone.CurrentTimeZone.ToLocalTime(new System.DateTime(1970, 1, 1, 0, 0, 0, 0));
 		System.DateTime now = System.DateTime.Now;
 		
-		int iTimeStamp = (int) (now - time).TotalSeconds;
-		return iTimeStamp;
+		return (int) (now - time).TotalSeconds;
 	}
 
 	public void tipSure(){

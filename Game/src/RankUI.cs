@@ -203,8 +203,7 @@ public class RankUI : MonoBehaviour {
 		// A ticker list can come with any reply, success or not, and is forwarded either way.
 		if (Result["tickerList"] != null)
 		{
-			SimpleJSON.JSONArray TickerList = Result["tickerList"].AsArray;
-			TickerManager.SetMessages(TickerList);
+			TickerManager.SetMessages(Result["tickerList"].AsArray);
 		}
 		
 		isRankLoading = false;
@@ -248,8 +247,7 @@ public class RankUI : MonoBehaviour {
 
 		if (result["tickerList"] != null)
 		{
-			SimpleJSON.JSONArray TickerList = result["tickerList"].AsArray;
-			TickerManager.SetMessages(TickerList);
+			TickerManager.SetMessages(result["tickerList"].AsArray);
 		}
 		
 		isRankLoading = false;
@@ -290,8 +288,7 @@ public class RankUI : MonoBehaviour {
 		
 		if (result["tickerList"] != null)
 		{
-			SimpleJSON.JSONArray TickerList = result["tickerList"].AsArray;
-			TickerManager.SetMessages(TickerList);
+			TickerManager.SetMessages(result["tickerList"].AsArray);
 		}
 		
 		isRankLoading = false;
@@ -2078,8 +2075,7 @@ public class RankUI : MonoBehaviour {
 
 		if (RankWarTotalInfo["tickerList"] != null)
 		{
-			SimpleJSON.JSONArray TickerList = RankWarTotalInfo["tickerList"].AsArray;
-			TickerManager.SetMessages(TickerList);
+			TickerManager.SetMessages(RankWarTotalInfo["tickerList"].AsArray);
 		}
 
 		string warCount = RankWarTotalInfo["warCount"];
@@ -2191,8 +2187,7 @@ public class RankUI : MonoBehaviour {
 		
 		if (RankWarTotalInfo["tickerList"] != null)
 		{
-			SimpleJSON.JSONArray TickerList = RankWarTotalInfo["tickerList"].AsArray;
-			TickerManager.SetMessages(TickerList);
+			TickerManager.SetMessages(RankWarTotalInfo["tickerList"].AsArray);
 		}
 		
 		isRankLoading = false;
@@ -2353,8 +2348,7 @@ public class RankUI : MonoBehaviour {
 			
 			if (N["tickerList"] != null)
 			{
-				SimpleJSON.JSONArray TickerList = N["tickerList"].AsArray;
-				TickerManager.SetMessages(TickerList);
+				TickerManager.SetMessages(N["tickerList"].AsArray);
 			}
 			
 			w.Dispose();
@@ -2462,8 +2456,7 @@ public class RankUI : MonoBehaviour {
 			
 			if (N["tickerList"] != null)
 			{
-				SimpleJSON.JSONArray TickerList = N["tickerList"].AsArray;
-				TickerManager.SetMessages(TickerList);
+				TickerManager.SetMessages(N["tickerList"].AsArray);
 			}
 
 			w.Dispose();

@@ -138,8 +138,7 @@ public class RankWarInfoManager : MonoBehaviour
 		if (!(GameManager.ServerSaveData == string.Empty))
 		{
 			string[] array = GameManager.ServerSaveData.Split('#');
-			string text = array[5];
-			LoadData(text);
+			LoadData(array[5]);
 		}
 	}
 
@@ -205,8 +204,7 @@ public class RankWarInfoManager : MonoBehaviour
 		byte[] bytes = Encoding.UTF8.GetBytes(input);
 		bytes = mD5CryptoServiceProvider.ComputeHash(bytes);
 		StringBuilder stringBuilder = new StringBuilder();
-		byte[] array = bytes;
-		foreach (byte b in array)
+		foreach (byte b in bytes)
 		{
 			stringBuilder.Append(b.ToString("x2").ToLower());
 		}
@@ -216,23 +214,17 @@ public class RankWarInfoManager : MonoBehaviour
 	public static string GetSaveData()
 	{
 		string text = string.Empty;
-		string text2 = text;
-		text = text2 + Today_GetMoney.number + "," + Today_GetMoney.length + "|";
-		text2 = text;
-		text = text2 + Today_RootMPS.number + "," + Today_RootMPS.length + "|";
+		text = text + Today_GetMoney.number + "," + Today_GetMoney.length + "|";
+		text = text + Today_RootMPS.number + "," + Today_RootMPS.length + "|";
 		text = text + Today_UseRP + "|";
 		text = text + Today_BuildCount + "|";
-		text2 = text;
-		text = text2 + Today_RootMPG.number + "," + Today_RootMPG.length + "|";
+		text = text + Today_RootMPG.number + "," + Today_RootMPG.length + "|";
 		text = text + Today_UseJam + "|";
 		text = text + Today_UseMinigame + "|";
 		text = text + WarCount + "|";
-		text2 = text;
-		text = text2 + Today_Minigame1.number + "," + Today_Minigame1.length + "|";
-		text2 = text;
-		text = text2 + Today_Minigame2.number + "," + Today_Minigame2.length + "|";
-		text2 = text;
-		text = text2 + Today_Minigame4.number + "," + Today_Minigame4.length + "|";
+		text = text + Today_Minigame1.number + "," + Today_Minigame1.length + "|";
+		text = text + Today_Minigame2.number + "," + Today_Minigame2.length + "|";
+		text = text + Today_Minigame4.number + "," + Today_Minigame4.length + "|";
 		text = text + Today_Minigame3 + "|";
 		text = text + Today_Minigame6 + "|";
 		text = text + Today_BuildCount2 + "|";

@@ -608,9 +608,8 @@ public partial class ResourceManager : MonoBehaviour
 
     private AssetbundleInfo FindAssetBundleInfo(string resName)
     {
-        string _resName = resName;
         AssetbundleInfo abInfo;
-        if (!mResourceToAssetbundle.TryGetValue(_resName.ToLower(), out abInfo))
+        if (!mResourceToAssetbundle.TryGetValue(resName.ToLower(), out abInfo))
         {
             return null;
         }

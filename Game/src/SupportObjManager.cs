@@ -302,8 +302,7 @@ public class SupportObjManager : MonoBehaviour
 						}
 						else
 						{
-							DateTime valsdfsdf = DateTime.ParseExact(tempTime, "MMddHH",  culture);
-							ObjList.Add(new SupportObj(valsdfsdf));
+							ObjList.Add(new SupportObj(DateTime.ParseExact(tempTime, "MMddHH",  culture)));
 						}
 					}
 					else

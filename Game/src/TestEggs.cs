@@ -90,8 +90,7 @@ public class TestEggs : MonoBehaviour {
 		DateTime date =  new DateTime(1970, 1, 1, 0, 0, 0, 0);
 		DateTime outDate = System.TimeZone.CurrentTimeZone.ToLocalTime(date);
 		DateTime nowTime = DateTime.Now;
-		int timestamp = (int)(nowTime - outDate).TotalSeconds;
-		return timestamp;
+		return (int)(nowTime - outDate).TotalSeconds;
 	}
 	
 	IEnumerator GET(bool isSave)

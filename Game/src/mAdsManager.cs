@@ -72,11 +72,7 @@ public class mAdsManager : MonoBehaviour
 
     bool Show_VungleAD()
     {
-        bool isAds;
-
-        isAds = false;
-
-        return isAds;
+        return false;
     }
 
     public void GetReward()

@@ -467,9 +467,7 @@ public class moneyapear : MonoBehaviour
         if (!isShow)
             return;
 
-        int oh = UnityEngine.Random.Range(0, 3);
-
-        if (oh == 0)
+        if (UnityEngine.Random.Range(0, 3) == 0)
         {
             float Speed_Rate = 1f;
 

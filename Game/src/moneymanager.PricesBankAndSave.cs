@@ -889,22 +889,19 @@ public partial class moneymanager : MonoBehaviour {
 
 	public static string GetTotalSaveData()
 	{		
-		string _data = GetSaveData() + "#"
+		return GetSaveData() + "#"
 			+ AbilityManager.GetSaveData() + "#"
 				+ BuildLayer.GetSaveData() + "#"
 				+ PlayInfoManager.GetSaveData() + "#"
 				+ charactercontrol.GetSaveData() + "#"
 				+ RankWarInfoManager.GetSaveData();
-		
-		return _data;
 	}
 
 	public static int get_time_stamp(System.DateTime time)
 	{
 		System.DateTime dtStart = new System.DateTime(1970, 1, 1, 8, 0, 0);
 		
-		int Second = System.Convert.ToInt32((time - dtStart).TotalSeconds);
-		return Second;
+		return System.Convert.ToInt32((time - dtStart).TotalSeconds);
 	}
 	
 	public static string get_time_string(int time)
