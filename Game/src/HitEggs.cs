@@ -187,6 +187,7 @@ public class HitEggs : MonoBehaviour {
              if (sliver == EggState.free) {
                 HitEggsResult();
                 sliver = EggState.charge;
+                saveEggBreakTime(mNowTime);
             } else {
                 ShowTips(coastJam.ToString());
              }
@@ -195,6 +196,7 @@ public class HitEggs : MonoBehaviour {
             if (gold == EggState.free) {
                 HitEggsResult();
                 gold = EggState.charge;
+                saveEggBreakTime(mNowTime);
             } else {
                 ShowTips(coastJam.ToString());
             }

@@ -140,11 +140,18 @@ public class HttpDownloader : Downloader
                     this.mCurrentSize += packageLength;
                 }
                 rsp.Close();
+                this.mRetryCount = 0;
             }
         }
         catch(System.Exception e)
         {
             Debug.LogWarning("Download: " + e.Message + "  file: " + mURL);
+            ///连续失败超过重试次数，像获取文件大小失败时一样结束下载
+            if (++this.mRetryCount > this.mMaxRetryCount)
+            {
+                this.mFileStream.Close();
+                this.mIsFinished = true;
+            }
         }
     }
 
@@ -188,4 +195,5 @@ public class HttpDownloader : Downloader
     private System.Net.HttpWebRequest mRequest = null;
     public int mTimeout = 12000;///12秒超时
     public int mMaxRetryCount = 5;
+    private int mRetryCount = 0;
 };

@@ -1174,7 +1174,7 @@ public class RankUI : MonoBehaviour {
 
 				// The team-war cooldown is 60 seconds for VIP users and 90 seconds otherwise,
 				// counted from the last fetch where the round number did not change.
-				double timeToStart2 = (RankWarRefreshTimer.AddSeconds(GetRankWarRefreshDelay()) - DateTime.Now).TotalSeconds;
+				double timeToStart2 = (RankWarTeamRefreshTimer.AddSeconds(GetRankWarRefreshDelay()) - DateTime.Now).TotalSeconds;
 				if (timeToStart2 <= 0) timeToStart2 = 0;
 				string buttonString2 = timeToStart2 == 0 ? "上传/更新" : "距离更新：" + timeToStart2.ToString("00");
 				if (GUI.Button(ScreenRateUI.mRect(434, 952, 190, 50), buttonString2))
@@ -1938,16 +1938,19 @@ public class RankUI : MonoBehaviour {
 		if(Result[NetworkConstant.KEY_RESULT_CODE].AsInt == NetworkConstant.VALUE_RESULT_CODE_SUCCESS)
 		{
 			RankWarHistoryList = Result["moneyWarRankHistoryList"].AsArray;
-			string last = RankWarHistoryList[RankWarHistoryList.Count - 1]["moneyWarCount"];
-			RankWarBeforeTitle = last + " 결과";
-			// The text before the round marker must be an integer, or Convert.ToInt32 throws. An
-			// empty history list also throws at the index above.
-			string[] lastSplited = last.Split('회');
-			int next = Convert.ToInt32(lastSplited[0]) + 1;
-			// Round numbers wrap after 24: a last round of 24 makes the next one 1.
-			if (next >= 25) next = 1;
-			RankWarNowTitle = next + "轮次分数";
-			RankWarNowCount = next + "轮次";
+			// An empty history leaves the titles empty, so the buttons keep their default labels.
+			if (RankWarHistoryList.Count > 0)
+			{
+				string last = RankWarHistoryList[RankWarHistoryList.Count - 1]["moneyWarCount"];
+				RankWarBeforeTitle = last + " 결과";
+				// The text before the round marker must be an integer, or Convert.ToInt32 throws.
+				string[] lastSplited = last.Split('회');
+				int next = Convert.ToInt32(lastSplited[0]) + 1;
+				// Round numbers wrap after 24: a last round of 24 makes the next one 1.
+				if (next >= 25) next = 1;
+				RankWarNowTitle = next + "轮次分数";
+				RankWarNowCount = next + "轮次";
+			}
 			UI.SetPopup(string.Empty);
 			RankWarHistoryTimer = DateTime.Now;
 			SetRankWarTimer(Result["currentTimeAtServer"].AsDouble);
@@ -2078,6 +2081,8 @@ public class RankUI : MonoBehaviour {
 			TickerManager.SetMessages(RankWarTotalInfo["tickerList"].AsArray);
 		}
 
+		// An error reply keeps the stored round number and today's counters.
+		if (RankWarTotalInfo[NetworkConstant.KEY_RESULT_CODE].AsInt != NetworkConstant.VALUE_RESULT_CODE_SUCCESS) return;
 		string warCount = RankWarTotalInfo["warCount"];
         // A new round number resets today's team counters and takes fresh baselines for per-second
         // and per-tap gains. The refresh timer is left unset, so the next refresh is not
@@ -2091,7 +2096,7 @@ public class RankUI : MonoBehaviour {
         }
         else
         {
-            RankWarRefreshTimer = System.DateTime.Now;
+            RankWarTeamRefreshTimer = System.DateTime.Now;
         }
         RankWarInfoManager.WarCount = warCount;
 		// Saved right away so the new round number and the reset counters survive a restart.
@@ -2109,13 +2114,13 @@ public class RankUI : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// Inside the cooldown, nothing is sent; the view switches back to today's stored reply. This
-	/// assumes RankWarTodayInfo is already set, because it is dereferenced right after.
+	/// Inside the cooldown, nothing is sent; the view switches back to today's stored reply. Only a
+	/// team reply starts the cooldown, so RankWarTodayInfo is set by then.
 	/// </summary>
 	void RefreshWarRankTeam()
 	{
 		if (isRankLoading) return;
-		if (RankWarRefreshTimer == DateTime.MinValue || DateTime.Compare(DateTime.Now, RankWarRefreshTimer.AddSeconds(GetRankWarRefreshDelay())) >= 0)
+		if (RankWarTeamRefreshTimer == DateTime.MinValue || DateTime.Compare(DateTime.Now, RankWarTeamRefreshTimer.AddSeconds(GetRankWarRefreshDelay())) >= 0)
 		{
 			RefreshWarRankTeamProcess();
 		}

@@ -239,6 +239,15 @@ public partial class ResourceManager : MonoBehaviour
                     if (DownloadManager.GetSingleton().GetDownloaderState(mDownloadPackageID))
                     {
                         mCheckResourceState = CheckResourceStateEnum.DeCompressPackageFile;
+                        // A download that gave up short of the whole package goes on with the local resources.
+                        if (mPackageDownloader != null && (mPackageDownloader.TotalSize == 0 || mPackageDownloader.CurrentSize < mPackageDownloader.TotalSize))
+                        {
+                            mCheckResourceState = CheckResourceStateEnum.UpdateFinished;
+                            if (ResourceUpdateFinished != null)
+                            {
+                                ResourceUpdateFinished();
+                            }
+                        }
                         mPackageDownloader = null;
                     }
                 }

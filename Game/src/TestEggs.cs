@@ -163,10 +163,7 @@ public class TestEggs : MonoBehaviour {
 		{
 			HitEggsResult();
 			eggstate[currentIndex] = EggState.charge;
-			if (currentIndex==0)
-			{
-				saveEggBreakTime(mNowTime);
-			}
+			saveEggBreakTime(mNowTime);
 		}
 		else
 		{

@@ -75,4 +75,14 @@ public class HotUpdateTests : IDisposable
         Assert.NotNull(BossTable.GetSingleton().Get(2));
         Assert.Contains(Engine.Log, l => l.StartsWith("Warning: Download: "));
     }
+
+    // When every transfer breaks off, the download gives up after its retries and the game goes on
+    // with the local resources.
+    [Fact]
+    public void DownloadThatKeepsBreakingOffGivesUpAndGoesOn()
+    {
+        Offer(Package(60000), cuts: int.MaxValue);
+        Assert.True(BootWithUpdate());
+        Assert.Null(BossTable.GetSingleton().Get(2));
+    }
 }

@@ -84,6 +84,46 @@ public class RankAwardTests
         Assert.NotNull(Engine.FindGui("T11Fame"));
     }
 
+    // A server reply, as NetworkHandler hands it to the rank screen's handler.
+    static void Reply(string handler, string json)
+    {
+        typeof(RankUI).GetMethod(handler, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic)
+            .Invoke(Get<RankUI>("RankUI"), new object[] { NetworkConstant.Encrypt(json) });
+    }
+
+    [Fact]
+    public void J21_TeamWarUpdatesAfterTheSoloScoresAndAnErrorReplyKeepsTheRound()
+    {
+        GameRun.ToGameScene();
+        PlayerPrefs.SetString(NetworkConstant.GetNicknameKey(), Convert.ToBase64String(System.Text.Encoding.UTF8.GetBytes("T21")));
+        OpenRankUI();
+        Assert.True(Engine.ClickGui("轮次分数"));          // the solo war's live scores
+        Engine.Run(2);
+        ClickTab(400);                                      // team war
+        GameRun.Click(ScreenRateUI.mRect(434, 952, 190, 50)); // upload/update: protocolWarRankCU
+        Engine.Run(2);
+        Assert.NotNull(Engine.FindGui("轮次变更!"));
+        string round = RankWarInfoManager.WarCount;
+        Assert.False(string.IsNullOrEmpty(round));
+
+        RankWarInfoManager.Today_BuildCount = 4;
+        Reply("onRequestWarRankTeamSucess", "{\"resultCode\":0,\"resultMessage\":\"busy\"}");
+        Assert.Equal(round, RankWarInfoManager.WarCount);
+        Assert.Equal(4, RankWarInfoManager.Today_BuildCount);
+    }
+
+    [Fact]
+    public void J21_EmptyRoundHistoryStillLetsTheScoresLoad()
+    {
+        GameRun.ToGameScene();
+        OpenRankUI();
+        Reply("onRequestWarRankGetHistorySuccess", "{\"resultCode\":1,\"moneyWarRankHistoryList\":[],\"currentTimeAtServer\":0}");
+        Engine.Run(1);
+        Assert.True(Engine.ClickGui("轮次分数"));            // protocolMoneyWarRankR
+        Engine.Run(2);
+        Assert.NotNull(Engine.FindGui("参加人数：0"));
+    }
+
     [Fact]
     public void J22_RedPacketGemsAreGrantedAfterTheClaim()
     {

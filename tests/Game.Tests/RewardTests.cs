@@ -105,6 +105,20 @@ public class RewardTests
     }
 
     [Fact]
+    public void J19_FreeSilverEggAfterItsRefreshStaysTakenAfterARestart()
+    {
+        string data = GameRun.ToGameScene();
+        PlayerPrefs.SetString("silverTime", (System.DateTimeOffset.Now.ToUnixTimeSeconds() - 25 * 3600).ToString()); // the last silver round ended a day ago
+        GameRun.ToGameScene(data);
+        Assert.Equal("免费福袋", Scene<HitEggs>().StateText[1].text);
+        Player.Exec("call HitEggs OnTypeBtnClick 2");
+        Player.Exec("call HitEggs OnItemBtnClick 1");
+        Assert.Equal("宝石X20", Scene<HitEggs>().StateText[1].text);
+        GameRun.ToGameScene(data);
+        Assert.Equal("宝石X20", Scene<HitEggs>().StateText[1].text);
+    }
+
+    [Fact]
     public void J20_BossOpensOnTheSwitchTapsKillItAndTheWinDrops()
     {
         GameRun.ToGameScene();
